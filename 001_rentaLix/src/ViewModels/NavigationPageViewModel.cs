@@ -1,0 +1,12 @@
+namespace rentaLix.ViewModels
+{
+    public class NavigationPageViewModel
+    {
+        public NavigationPageViewModel()
+        {
+
+        }
+
+       
+    }
+}

@@ -1,0 +1,16 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace rentaLix.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ChangePassword : ContentPage
+    {
+        public ChangePassword()
+        {
+            // Loads the compiled XAML layout; named elements are null until this runs.
+            InitializeComponent();
+        }
+
+    }
+}

@@ -1,6 +1,4 @@
 using Android.Content;
-using Android.Gms.Common.Apis;
-using Android.Gms.Locations;
 using Android.OS;
 using Android.App;
 using Android.Net;
@@ -10,7 +8,7 @@ using System.Threading.Tasks;
 using rentaLix.DependencyServices;
 using rentaLix.Helpers;
 using Xamarin.Essentials;
-using WatchIt.AppResource;
+using rentaLix.AppResource;
 using rentaLix.GlobalPopUpAndLoading;
 using Rg.Plugins.Popup.Services;
 

@@ -1,5 +1,4 @@
 using Android.Content;
-using Android.Telephony;
 using System;
 using rentaLix.DependencyServices;
 using rentaLix.GlobalPopUpAndLoading;
@@ -27,7 +26,7 @@ namespace rentaLix.Droid
                 // and places no call.
                 if (status != Xamarin.Essentials.PermissionStatus.Granted)
                 {
-                    await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new AlertPop_Up(WatchIt.AppResource.AppResources.Location, WatchIt.AppResource.AppResources.PleaseAllowPhonePermission));
+                    await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new AlertPop_Up(rentaLix.AppResource.AppResources.Location, rentaLix.AppResource.AppResources.PleaseAllowPhonePermission));
                 }
                 else
                 {

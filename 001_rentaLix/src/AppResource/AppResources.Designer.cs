@@ -2278,5 +2278,32 @@ namespace rentaLix.AppResource {
                 return ResourceManager.GetString("youwantactivate", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Location.
+        /// </summary>
+        public static string Location {
+            get {
+                return ResourceManager.GetString("Location", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No tags found.
+        /// </summary>
+        public static string NoTags {
+            get {
+                return ResourceManager.GetString("NoTags", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Please allow the phone permission to make the call.
+        /// </summary>
+        public static string PleaseAllowPhonePermission {
+            get {
+                return ResourceManager.GetString("PleaseAllowPhonePermission", resourceCulture);
+            }
+        }
     }
 }

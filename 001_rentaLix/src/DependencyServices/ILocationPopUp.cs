@@ -1,3 +1,5 @@
+using System.Threading.Tasks;
+
 namespace rentaLix.DependencyServices
 {
     /// <summary>
@@ -8,6 +10,6 @@ namespace rentaLix.DependencyServices
         /// <summary>
         /// Platform implementation shows the prompt to turn on location services.
         /// </summary>
-        void LocationPopup();
+        Task LocationPopup();
     }
 }

@@ -3,7 +3,6 @@ using Rg.Plugins.Popup.Pages;
 using System;
 using rentaLix.Helpers;
 using rentaLix.Model;
-using rentaLix.View;
 using rentaLix.ViewModels;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -31,14 +30,16 @@ namespace rentaLix.GlobalPopUpAndLoading
             }
         }
         /// <summary>
-        /// Stays empty until a radio button is clicked, so confirming straight away matches neither
-        /// branch below: nothing is applied, but the popup still closes and the callback runs.
+        /// Set by the radio button checked last, the preselected one at first, so confirming
+        /// straight away applies the current language again.
         /// </summary>
         string Language = string.Empty;
        
       
         private void RadioButton_Clicked(object sender, EventArgs e)
         {
+            // Unchecking the other button raises this handler too; only the checked one counts.
+            if (!(sender as RadioButton).IsChecked) return;
             Language = (sender as RadioButton).ClassId;
             // The two buttons sit in separate layouts, so the other one is unchecked by hand; the
             // ClassId values must match the strings tested here.

@@ -26,6 +26,15 @@ namespace rentaLix.GlobalPopUpAndLoading
             btntext.IsVisible = !btntextCan.IsVisible;
             ItemView.BindingContext = new Model() { Items = OptionList, Heading = Heading };
         }
+
+        /// <summary>
+        /// What the option list binds: the options and the heading.
+        /// </summary>
+        class Model
+        {
+            public List<string> Items { get; set; }
+            public string Heading { get; set; }
+        }
         async void Button_Clicked_1(object sender, EventArgs e)
         {
             await PopupNavigation.Instance.PopAsync();

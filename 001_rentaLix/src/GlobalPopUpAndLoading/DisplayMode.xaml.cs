@@ -11,13 +11,7 @@ using Rg.Plugins.Popup.Services;
 using Xamarin.Essentials;
 
 using Prism;
-using Prism.Behaviors;
-using Prism.Common;
-using Prism.Events;
-using Prism.Forms;
 using Prism.Ioc;
-using Prism.Logging;
-using static Xamarin.Essentials.Platform;
 
 namespace rentaLix.GlobalPopUpAndLoading
 {

@@ -4,7 +4,7 @@ namespace rentaLix.Helpers
     /// Each constant is one glyph of an icon font. Most are single private-use code points; the two
     /// surrogate-pair escapes are one supplementary-plane glyph but a string of length 2.
     /// </summary>
-    public static class Icon
+    public static class dorneTorIcons
     {
         public const string Eye = "\uF208";
         public const string EyeOff = "\uF209";
@@ -38,5 +38,16 @@ namespace rentaLix.Helpers
         public const string DarkMode = "\uF301";
         public const string Video = "福";
         public const string MyAccount = "\uF004";
+
+        public const string PasswordEyeOpen = EyeOff;
+        public const string PasswordEyeClose = Eye;
+        public const string SETTINGS = Settings;
+        public const string GLOBE = Language;
+        public const string CHAT = Message;
+        public const string FILMSTRIP = Video;
+        public const string Glossary = BookInformationVariant;
+        public const string IMAGES = Cube;
+        public const string SHELP = Help;
+        public const string PROFILE = Logout;
     }
 }

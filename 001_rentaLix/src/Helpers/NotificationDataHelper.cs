@@ -1,4 +1,3 @@
-using rentaLix.Config;
 using rentaLix.Model;
 using rentaLix.ServiceConfiguration;
 

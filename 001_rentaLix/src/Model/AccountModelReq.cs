@@ -1,4 +1,3 @@
-using static rentaLix.Helpers.Constants;
 
 namespace rentaLix.Model
 {

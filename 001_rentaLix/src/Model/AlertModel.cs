@@ -251,14 +251,11 @@ namespace rentaLix.Model
             }
             set { }
         }
-        /// <summary>
-        /// Internal setters, so only code in this assembly can assign these.
-        /// </summary>
-        public string Mobile2 { get; internal set; }
-        public string Mobile1 { get; internal set; }
-        public string AddressLine2 { get; internal set; }
-        public string AddressLine1 { get; internal set; }
-        public string OwnerFullName { get; internal set; }
+        public string Mobile2 { get; set; }
+        public string Mobile1 { get; set; }
+        public string AddressLine2 { get; set; }
+        public string AddressLine1 { get; set; }
+        public string OwnerFullName { get; set; }
         public byte? EscalateMethodInt { get; set; }
         #endregion
     }

@@ -1,5 +1,4 @@
 using System;
-using rentaLix.Config;
 using rentaLix.Model;
 
 namespace rentaLix.Model

@@ -70,10 +70,15 @@ namespace rentaLix.ServiceConfiguration {
         /// <summary>
         /// Evaluated on every read, so it follows any change to ForTest.
         /// </summary>
-        public static string BaseUrl =>
-            ForTest ?
+        public static string BaseUrl => Server ??
+            (ForTest ?
                 "https://apitest.service.example/" :
-                "https://api.service.example/";
+                "https://api.service.example/");
+
+        /// <summary>
+        /// The backend's address from the setting RENTALIX_SERVER; when set, it replaces BaseUrl and ImageUrl.
+        /// </summary>
+        static string Server => System.Environment.GetEnvironmentVariable("RENTALIX_SERVER");
 
         public static int AppName => 1;
 
@@ -86,7 +91,7 @@ namespace rentaLix.ServiceConfiguration {
         /// A field initializer, evaluated once when the type is first used. Unlike BaseUrl, it does
         /// not follow later changes to ForTest.
         /// </summary>
-        public static string ImageUrl = ForTest ? "https://uat.service.example/" : "https://login.service.example/";
+        public static string ImageUrl = Server ?? (ForTest ? "https://uat.service.example/" : "https://login.service.example/");
 
         /// <summary>
         /// True only for full Internet access; ConstrainedInternet, Local, None and Unknown all

@@ -5,13 +5,11 @@ using System.Threading.Tasks;
 using Prism.Commands;
 using Prism.Navigation;
 using rentaLix.AppResource;
-using rentaLix.Controls;
 using rentaLix.GlobalPopUpAndLoading;
 using rentaLix.Helpers;
 using rentaLix.Model;
 using rentaLix.Popup.CubePopup;
 using rentaLix.ServiceConfiguration;
-using rentaLix.View;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
@@ -200,13 +198,13 @@ namespace rentaLix.ViewModels
             get => _IsGPS;
             set => SetProperty(ref _IsGPS, value);
         }
-        readonly string _CubeName;
+        string _CubeName;
         public string CubeName
         {
             // Built from the alert each time, for example "(SN1) Garage". An assignment only
             // raises the CubeName notification.
             get => "("+AlertDetailsModel?.serial_no+") " + AlertDetailsModel?.FriendlyName;
-            set => SetProperty(ref _GPSText, value);
+            set => SetProperty(ref _CubeName, value);
         }
         string _GPSText;
         public string GPSText

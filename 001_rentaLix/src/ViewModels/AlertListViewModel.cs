@@ -8,7 +8,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using rentaLix.AppResource;
-using rentaLix.Extensions;
 using rentaLix.GlobalPopUpAndLoading;
 using rentaLix.Helpers;
 using rentaLix.Model;

@@ -7,7 +7,6 @@ using Prism.Navigation;
 using rentaLix.AppResource;
 using rentaLix.Model;
 using rentaLix.ServiceConfiguration;
-using rentaLix.View;
 using Xamarin.Essentials;
 
 namespace rentaLix.ViewModels

@@ -7,6 +7,7 @@ using System.Text.RegularExpressions;
 using rentaLix.AppResource;
 using rentaLix.GlobalPopUpAndLoading;
 using rentaLix.Model;
+using rentaLix.Helpers;
 using rentaLix.ServiceConfiguration;
 using Xamarin.Essentials;
 using Xamarin.Forms;

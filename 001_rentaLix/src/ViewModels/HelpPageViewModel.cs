@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 using rentaLix.AppResource;
 using rentaLix.GlobalPopUpAndLoading;
 using rentaLix.Model;
-using rentaLix.PageFactories;
+using rentaLix.Helpers;
 using rentaLix.ServiceConfiguration;
 using rentaLix.Views;
 using Xamarin.Essentials;

@@ -1,5 +1,4 @@
 using rentaLix.Model;
-using rentaLix.PageFactories;
 using rentaLix.Views;
 using Prism.Commands;
 using Prism.Navigation;
@@ -11,7 +10,6 @@ using rentaLix.Popup;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using System;
-using Prism.AppModel;
 using rentaLix.Helpers;
 using System.Collections.ObjectModel;
 

@@ -1,4 +1,3 @@
-using Prism.Behaviors;
 using Prism.Commands;
 using Prism.Navigation;
 using Rg.Plugins.Popup.Services;
@@ -6,7 +5,6 @@ using rentaLix.AppResource;
 using rentaLix.GlobalPopUpAndLoading;
 using rentaLix.Model;
 using rentaLix.ServiceConfiguration;
-using rentaLix.Views.DashboardModule;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -157,7 +157,7 @@ namespace rentaLix.ViewModels
                 {
                     await CallApi();
                     await _navigationService.NavigateAsync("EditAccount",
-                        (nameof(EditAccountViewModel.EditModel), obj));
+                        ("EditModel", obj));
                 }
                 );
             }

@@ -9,7 +9,6 @@ using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Essentials;
 using System;
-using Prism.Services;
 
 namespace rentaLix.ViewModels
 {

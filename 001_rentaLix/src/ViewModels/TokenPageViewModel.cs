@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Prism.Commands;
 using Prism.Navigation;
 using rentaLix.AppResource;
-using rentaLix.Helpers.RestAPIClient;
 using rentaLix.Model;
 using rentaLix.ServiceConfiguration;
 using Xamarin.Forms;

@@ -5,12 +5,12 @@ using rentaLix.ViewModels;
 
 namespace rentaLix.Views
 {
-    [Xamarin.Forms.Xaml.XamlFilePath("Views\\AlertDetailPage.xaml")]
     public partial class AlertDetailPage : ContentPage
     {
         public AlertDetailPage()
         {
             InitializeComponent();
+            BindableLayout.SetItemTemplate(SlaveList, CreateDetailLabelTemplate());
         }
 
 
@@ -30,14 +30,14 @@ namespace rentaLix.Views
                 Pin pin = new Pin
                 {
                     Type = PinType.Place,
-                    Position = new Position((double)vm.AlertDetailsModel?.lat, (double)vm.AlertDetailsModel?.lat),
+                    Position = new Position((double)vm.AlertDetailsModel?.lat, (double)vm.AlertDetailsModel?.lang),
                     Icon = BitmapDescriptorFactory.DefaultMarker(Color.Blue),
                     Label = "My Location",
                 };
                 map.Pins.Add(pin);
                 // Centres on the same coordinates as the pin, showing about half a mile around it,
                 // with animation.
-                map.MoveToRegion(MapSpan.FromCenterAndRadius(new Position((double)vm.AlertDetailsModel?.lat, (double)vm.AlertDetailsModel?.lat), Distance.FromMiles(0.5)), true);
+                map.MoveToRegion(MapSpan.FromCenterAndRadius(new Position((double)vm.AlertDetailsModel?.lat, (double)vm.AlertDetailsModel?.lang), Distance.FromMiles(0.5)), true);
 
                 // Disable some maps controls
                 map.UiSettings.CompassEnabled = false;
@@ -57,6 +57,36 @@ namespace rentaLix.Views
             // A tap anywhere on the map runs the view model's map command, with no tap position
             // passed.
             vm.MapCommand.Execute();
+        }
+
+        DataTemplate CreateDetailLabelTemplate()
+        {
+            // Builds a fresh label for every item; binding to "." shows the item itself as the
+            // text.
+            return new DataTemplate(() =>
+            {
+                var label = new Label();
+                label.Style = FindStyle("MeadiumLabel");
+                label.SetBinding(Label.TextProperty, ".");
+                label.HorizontalTextAlignment = TextAlignment.Start;
+                label.FontAttributes = FontAttributes.Bold;
+                label.VerticalTextAlignment = TextAlignment.Start;
+                return label;
+            });
+        }
+
+        /// <summary>
+        /// Looks in the page's own resources first, then the application's, so a page-level style
+        /// with the same key wins. Returns null when neither holds the key or the entry is not a
+        /// Style.
+        /// </summary>
+        Style FindStyle(string key)
+        {
+            if (Resources != null && Resources.TryGetValue(key, out var local))
+                return local as Style;
+            if (Application.Current?.Resources != null && Application.Current.Resources.TryGetValue(key, out var shared))
+                return shared as Style;
+            return null;
         }
 
     }

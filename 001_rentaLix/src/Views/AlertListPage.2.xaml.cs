@@ -1,23 +1,14 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using rentaLix.ViewModels;
-using rentaLix.Managers;
-using dorneTor.Brimezo_Notifications.Helpers;
-using rentaLix.Models;
 using rentaLix.GlobalPopUpAndLoading;
 
 namespace rentaLix.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AlertListPage : ContentPage
     {
         private Button DeleteButton;
         private CollectionView list;
-
-        public AlertListPage()
-        {
-            InitializeComponent();
-        }
 
         /// <summary>
         /// Builds the page in code; every binding is by property name against the BindingContext,
@@ -40,7 +31,7 @@ namespace rentaLix.Views
             cubeTypeIconItem.IconImageSource = new FontImageSource
             {
                 Glyph = "\uFFD0",
-                FontFamily = (string)Application.Current.Resources["MaterialFontFamily"],
+                FontFamily = (OnPlatform<string>)Application.Current.Resources["MaterialFontFamily"],
                 Color = Color.White
             };
             ToolbarItems.Add(cubeTypeIconItem);
@@ -115,10 +106,6 @@ namespace rentaLix.Views
             layout.Children.Add(contentGrid);
 
             Content = layout;
-        }
-
-        private void CollectionView_Scrolled(object sender, ItemsViewScrolledEventArgs e)
-        {
         }
     }
 }

@@ -6,15 +6,12 @@ namespace rentaLix.Views
 {
     public partial class AlertListPage : ContentPage
     {
-        private sealed partial class AlertItemTemplate
-        {
             /// <summary>
             /// Builds one alert row for the list. Every binding without an explicit source resolves
-            /// against the row's alert item, while the delete and tap commands look up the element
-            /// named "list" to reach the page's view model, so that name must stay in the page
-            /// markup.
+            /// against the row's alert item, while the delete and tap commands take the page's
+            /// list as their source to reach the page's view model.
             /// </summary>
-            internal object LoadDataTemplate()
+            private object CreateAlertItemView()
             {
                 var swipeView = new SwipeView();
                 // App theme colors switch between the "Light" and "Dark" resources when the system
@@ -30,7 +27,7 @@ namespace rentaLix.Views
                 item.BackgroundColor = Color.White;
                 // BindingContext.DeleteCommand is read from the list's own binding context rather
                 // than the row, because the row's context is the alert item, which has no command.
-                item.SetBinding(MenuItem.CommandProperty, new Binding("BindingContext.DeleteCommand", source: root.FindByName("list")));
+                item.SetBinding(MenuItem.CommandProperty, new Binding("BindingContext.DeleteCommand", source: list));
                 // The "." path passes the whole alert item as the command parameter, so the
                 // handler receives the row object to delete.
                 item.SetBinding(MenuItem.CommandParameterProperty, new Binding("."));
@@ -39,7 +36,7 @@ namespace rentaLix.Views
                     Glyph = "\uF5E8",
                     Size = 40,
                     Color = Color.Red,
-                    FontFamily = (string)Application.Current.Resources["MaterialFontFamily"]
+                    FontFamily = (OnPlatform<string>)Application.Current.Resources["MaterialFontFamily"]
                 };
                 var rightItems = new SwipeItems();
                 rightItems.Add(item);
@@ -241,7 +238,7 @@ namespace rentaLix.Views
                 // The handler is attached before the IsChecked binding is set, so applying the
                 // bound value can raise CheckedChanged on the page as each row is created or
                 // recycled.
-                cb.CheckedChanged += root.CheckBox_CheckedChanged;
+                cb.CheckedChanged += CheckBox_CheckedChanged;
                 // TwoWay writes the user's tick back into IsCheckBox on the alert item, which
                 // keeps the mark when the row is recycled while scrolling.
                 cb.SetBinding(CheckBox.IsCheckedProperty, new Binding("IsCheckBox", BindingMode.TwoWay));
@@ -284,7 +281,7 @@ namespace rentaLix.Views
                 // The tap is attached to the inner material frame, so tapping the check box or
                 // swiping does not go through it; ItemCommand receives the alert item like the
                 // delete command does.
-                tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.ItemCommand", source: root.FindByName("list")));
+                tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.ItemCommand", source: list));
                 tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
                 frame.GestureRecognizers.Add(tap);
 
@@ -315,6 +312,5 @@ namespace rentaLix.Views
                 swipeView.Content = grid;
                 return swipeView;
             }
-        }
     }
 }

@@ -39,16 +39,18 @@ namespace rentaLix.Views
         {
             try
             {
-                Device.BeginInvokeOnMainThread(() =>
+                Device.BeginInvokeOnMainThread(async () =>
                 {
-                    // Loads the next page only when the last item is visible and more alerts exist
-                    // than are loaded. Without the TotalCount check, reaching the end of a full
-                    // list would keep re-running the command.
-                    if (e.LastVisibleItemIndex >= ViewModelBase.AlertList.Count - 1)
-                        if (ViewModelBase.TotalCount > ViewModelBase.AlertList.Count)
-                        {
-                            ViewModelBase.AlertLists.Execute(null);
-                        }
+                    // Loads more only when the last visible index is within three of TotalCount; a null
+                    // ViewModelBase makes every comparison false, so nothing runs.
+                    if (e.LastVisibleItemIndex == ViewModelBase?.TotalCount || e.LastVisibleItemIndex == ViewModelBase?.TotalCount - 1 || e.LastVisibleItemIndex == ViewModelBase?.TotalCount - 2 || e.LastVisibleItemIndex == ViewModelBase?.TotalCount - 3) {
+
+                        // Raising TotalCount before the await moves the threshold, so further scroll events during
+                        // the fetch don't trigger another load.
+                        ViewModelBase.TotalCount += 19;
+                        ViewModelBase.PageIndex++;
+                        await ViewModelBase.GetList ();
+                    }
                 });
             }
             catch (Exception ex)

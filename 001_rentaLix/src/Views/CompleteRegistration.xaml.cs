@@ -9,13 +9,20 @@ namespace rentaLix.Views
     {
         #region Properties
         CompleteRegistrationViewModel viewModel;
+        EntryWithoutUnderLine birthdate, CountryEntry;
 
         #endregion
         #region Constructor
         public CompleteRegistration()
         {
             InitializeComponent();
+            birthdate.TextChanged += birthdate_TextChanged;
         }
+
+        /// <summary>
+        /// There is no XAML: the layout is built in code by BuildLayout.
+        /// </summary>
+        void InitializeComponent() => BuildLayout();
         #endregion
         #region Methods
         protected override void OnAppearing()

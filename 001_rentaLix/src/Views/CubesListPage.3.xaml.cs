@@ -1,6 +1,5 @@
 using System;
 using rentaLix.Helpers;
-using rentaLix.RestModels;
 using Sharpnado.MaterialFrame;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -10,14 +9,6 @@ namespace rentaLix.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CubesListPage : ContentPage
     {
-        public CubesListPage()
-        {
-            InitializeComponent();
-            // The template is built in code, and CreateCubeItem runs once per rendered card, so
-            // every view in it is fresh for each item.
-            ItemList.ItemTemplate = new DataTemplate(CreateCubeItem);
-        }
-
         /// <summary>
         /// Builds one device card: name, model and serial row, IMEI and firmware row, last update,
         /// SIM expiry, the current-configuration link and three action buttons.

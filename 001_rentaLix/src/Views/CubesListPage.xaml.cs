@@ -17,6 +17,9 @@ namespace rentaLix.Views
                 // If XAML loading throws, the exception is swallowed and the page opens partially
                 // built.
                 InitializeComponent();
+                // The template is built in code, and CreateCubeItem runs once per rendered card, so
+                // every view in it is fresh for each item.
+                ItemList.ItemTemplate = new DataTemplate(CreateCubeItem);
             }
             catch (Exception)
             {

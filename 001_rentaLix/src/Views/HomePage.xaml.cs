@@ -1,7 +1,6 @@
 using System;
 using Xamarin.Forms;
 using Xamarin.Essentials;
-using Prism.Events;
 using Rg.Plugins.Popup.Services;
 using rentaLix.ViewModels;
 using System.Threading.Tasks;

@@ -1,7 +1,4 @@
-using Prism.Common;
 using Prism.Navigation;
-using Rg.Plugins.Popup.Extensions;
-using rentaLix.IServices;
 using rentaLix.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -29,7 +26,7 @@ namespace rentaLix.Views
 
     public class ImageViewModel : ViewModelBase
     {
-        private ImageViewModel(INavigationService navigationService) : base(navigationService)
+        public ImageViewModel(INavigationService navigationService) : base(navigationService)
         {
         }
 

@@ -8,7 +8,7 @@ namespace rentaLix.Views
 {
     public class MapPageViewModel : ViewModelBase
     {
-        MapPageViewModel(INavigationService navigationService)
+        public MapPageViewModel(INavigationService navigationService)
             : base(navigationService)
         {
         }

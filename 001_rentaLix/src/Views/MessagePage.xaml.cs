@@ -61,5 +61,8 @@ namespace rentaLix.Views
             }
             catch (Exception) { }
         }
+
+        // Shows or hides the message types under the header (Xamarin.Forms 5 has no Expander).
+        private void Header_Tapped(object sender, EventArgs e) => ViewModel.IsExpanded = !ViewModel.IsExpanded;
     }
 }

@@ -1,7 +1,9 @@
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 
 namespace rentaLix.Views
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MyAccount : ContentPage
     {
         public MyAccount()

@@ -1,12 +1,9 @@
-using rentaLix.Behaviors;
 using rentaLix.Droid.CustomRender;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
-using static Android.Resource;
-using AText = Android.Text;
 using EditText = Android.Widget.EditText;
 
-[assembly: ExportRenderer(typeof(rentaLix.CustomRender.EntryWithoutLine), typeof(EntryWithouLineRenderer))]
+[assembly: ExportRenderer(typeof(rentaLix.EntryWithoutUnderLine), typeof(EntryWithouLineRenderer))]
 namespace rentaLix.Droid.CustomRender
 {
     /// <summary>

@@ -14,7 +14,7 @@ using Android.Media;
 using AndroidX.Core.App;
 using System.Security.Cryptography;
 using Android.Util;
-using WatchIt.AppResource;
+using rentaLix.AppResource;
 
 namespace rentaLix.Droid.NotificationHendler
 {

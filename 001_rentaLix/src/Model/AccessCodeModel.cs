@@ -1,0 +1,9 @@
+namespace rentaLix.Model
+{
+    /// <summary>
+    /// The answer of GetUserDetailsByAccessCode, which no screen calls.
+    /// </summary>
+    public class AccessCodeModel : SignUpModel
+    {
+    }
+}

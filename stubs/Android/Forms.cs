@@ -70,7 +70,6 @@ namespace Xamarin.Forms.Platform.Android
         {
             application = app;
             MainLooper.AfterRun = Update;
-            Update();
         }
 
         static bool Update()
@@ -166,7 +165,7 @@ namespace Xamarin.Forms.Platform.Android
         }
 
         // No image cache: nothing on the stand-in phone draws images.
-        public IIsolatedStorageFile GetUserStoreForApplication() => null;
+        public IIsolatedStorageFile GetUserStoreForApplication() => new AppStore();
 
         public void OpenUriAction(Uri uri) => Console.WriteLine($"[phone] open {uri}");
 
@@ -177,6 +176,18 @@ namespace Xamarin.Forms.Platform.Android
     }
 
     // Animation frames, every 16 ms on the UI thread while an animation runs.
+    // The app's own storage (Forms keeps its image cache there): a folder in the phone's data folder.
+    sealed class AppStore : IIsolatedStorageFile
+    {
+        static string Full(string path) => Path.Combine(Xamarin.Essentials.FileSystem.AppDataDirectory, "store", path);
+        public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Full(path)));
+        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
+        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
+        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Full(path))));
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) => Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
+    }
+
     sealed class LooperTicker : Ticker
     {
         static readonly TimeSpan Frame = TimeSpan.FromMilliseconds(16);

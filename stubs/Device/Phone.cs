@@ -70,7 +70,7 @@ namespace StandInPhone
             }
             catch (Exception e)
             {
-                error = "app error: " + e.GetType().Name + ": " + e.Message;
+                error = "app error: " + Describe(e);
             }
             WaitIdle();
             return (error == null ? "" : "! " + error + "\n") + Screen();
@@ -208,10 +208,14 @@ namespace StandInPhone
             return target;
         }
 
+        // The exception and where it was thrown, on one line.
+        static string Describe(Exception e) => e.GetType().Name + ": " + e.Message + " " + e.StackTrace?.Split('\n')[0].Trim();
+
         static bool Same(string a, string b) => string.Equals(a?.Trim(), b, StringComparison.OrdinalIgnoreCase);
 
-        // Idle: nothing ran for a moment, no async void of the app still running, no Loading overlay,
-        // no Bluetooth scan, and no timer (the app's or a Task.Delay) due soon after the command.
+        // Idle: nothing ran for a moment, no Loading overlay, no Bluetooth scan, no timer (a
+        // Device.StartTimer, a Task.Delay) due soon after the command, and no async void method of
+        // the app still waiting on a timer (an HTTP call's timeout runs while it is under way).
         void WaitIdle()
         {
             var clock = Stopwatch.StartNew();
@@ -226,7 +230,7 @@ namespace StandInPhone
                 }
                 catch (Exception e)
                 {
-                    errors.Add(e.GetType().Name + ": " + e.Message);
+                    errors.Add(Describe(e));
                     ran = true;
                 }
                 if (ran)
@@ -235,8 +239,9 @@ namespace StandInPhone
                     continue;
                 }
                 var due = MainLooper.NextDue;
-                bool soon = clock.Elapsed < DelayWindow && (due != null && clock.Elapsed + due.Value < DelayWindow || Timer.ActiveCount > timers);
-                bool busy = (context.Running > 0 && alerts.Count == 0) || CrossBluetoothLE.Current.Adapter.IsScanning || ShowsLoading();
+                bool timing = Timer.ActiveCount > timers;
+                bool soon = clock.Elapsed < DelayWindow && (due != null && clock.Elapsed + due.Value < DelayWindow || timing);
+                bool busy = (context.Running > 0 && timing) || CrossBluetoothLE.Current.Adapter.IsScanning || ShowsLoading();
                 if (!soon && !busy && clock.Elapsed - lastRan > Quiet)
                     break;
                 Thread.Sleep(10);

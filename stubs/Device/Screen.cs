@@ -98,6 +98,8 @@ namespace StandInPhone
             var top = chain.Last();
             bool menu = chain.OfType<FlyoutPage>().Any(f => f.IsPresented);
             text.AppendLine("=== " + (menu ? "menu " : "") + top.GetType().Name + (string.IsNullOrEmpty(top.Title) ? "" : " \"" + Show(top.Title) + "\"") + (numbered ? "" : " (covered)") + " ===");
+            if (NavigationPage.GetTitleView(top) is View titleView)
+                Walk(titleView);
             foreach (var item in chain.SelectMany(p => p.ToolbarItems))
             {
                 string t = Show(item.Text ?? "");
@@ -225,7 +227,9 @@ namespace StandInPhone
         void Group(string head, View view, Action tap, View tapView = null)
         {
             string t = Join(view);
-            Add(head + (t.Length > 0 ? Show(t) : view is Image i ? "image " + Source(i.Source) : view.GetType().Name.ToLowerInvariant()) + Named(view) + (tap != null ? " (tap)" : ""), t, tap, view);
+            if (t.Length == 0)
+                t = view is Image i ? "image " + Source(i.Source) : view.GetType().Name.ToLowerInvariant();
+            Add(head + Show(t) + Named(view) + (tap != null ? " (tap)" : ""), head + t, tap, view);
             var (g, r, ind) = (inGroup, rowTap, indent);
             (inGroup, rowTap, indent) = (true, tapView, indent + "   ");
             Inside(view);
@@ -389,11 +393,13 @@ namespace StandInPhone
 
         static string Named(Element e) => string.IsNullOrEmpty(e.StyleId) ? "" : " #" + e.StyleId;
 
-        // Font icons (private use characters) show as <icon f004>.
-        static string Show(string s) => s == null ? "" : string.Concat(s.Select(c => c >= '\uE000' && c <= '\uF8FF' ? "<icon " + ((int)c).ToString("x") + ">" : c.ToString()))
+        // Font icons (private use and the other code points icon fonts take) show as <icon f004>.
+        static string Show(string s) => s == null ? "" : string.Concat(s.EnumerateRunes().Select(r => Icon(r) ? "<icon " + r.Value.ToString("x") + ">" : r.ToString()))
             .Replace("\r", "").Replace("\n", " / ").Trim();
 
-        static bool IsIcon(string s) => !string.IsNullOrWhiteSpace(s) && s.Where(c => !char.IsWhiteSpace(c)).All(c => c >= '\uE000' && c <= '\uF8FF');
+        static bool Icon(Rune r) => r.Value >= 0xE000 && r.Value <= 0xFAFF || r.Value >= 0xFFD0 && r.Value <= 0xFFDF || r.Value >= 0xF0000;
+
+        static bool IsIcon(string s) => !string.IsNullOrWhiteSpace(s) && s.EnumerateRunes().All(r => Icon(r) || Rune.IsWhiteSpace(r));
 
         static string Source(ImageSource source) => source switch
         {

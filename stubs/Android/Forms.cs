@@ -88,7 +88,11 @@ namespace Xamarin.Forms.Platform.Android
                 shown = now;
                 changed = true;
                 gone.ForEach(p => p.SendDisappearing());
-                come.ForEach(p => p.SendAppearing());
+                come.ForEach(p =>
+                {
+                    ((IVisualElementController)p).IsPlatformEnabled = true;
+                    p.SendAppearing();
+                });
             }
             return changed;
         }

@@ -59,6 +59,8 @@ namespace StandInPhone
         // Runs one command, waits until the app is idle, and returns the screen.
         public string Run(string command)
         {
+            if (!MainLooper.IsUiThread)
+                throw new InvalidOperationException("Use the phone from the thread that started it.");
             string error = null;
             try
             {
@@ -173,7 +175,7 @@ namespace StandInPhone
             else if (StandInPhone.Screen.OpenPicker != null)
                 StandInPhone.Screen.OpenPicker = null;
             else if (PopupNavigation.Instance.Stack.Count > 0)
-                PopupNavigation.Instance.PopAsync();
+                PopupNavigation.Instance.BackPressed();
             else if (app.MainPage.Navigation.ModalStack.LastOrDefault() is Page modal)
             {
                 if (!modal.SendBackButtonPressed())

@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Runtime.CompilerServices;
 using System.Text;
 using Rg.Plugins.Popup.Pages;
+using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Maps = Xamarin.Forms.GoogleMaps;
@@ -66,6 +67,8 @@ namespace StandInPhone
             {
                 s.text.AppendLine("=== popup " + popups[i].GetType().Name + " ===");
                 s.Walk(popups[i]);
+                if (s.numbered)
+                    s.Add("(outside the popup)", "outside", () => PopupNavigation.Instance.BackgroundClicked());
                 s.numbered = false;
             }
             s.Page(app);
@@ -141,13 +144,14 @@ namespace StandInPhone
                     Add("image button [" + Source(b.Source) + "]", Source(b.Source), () => b.SendClicked(), b);
                     break;
                 case CheckBox c:
-                    Add("checkbox" + Named(c) + (c.IsChecked ? " [x]" : " [ ]"), c.StyleId, () => c.IsChecked = !c.IsChecked, c);
+                    Add("checkbox" + Named(c) + (c.IsChecked ? " [x] " : " [ ] ") + Show(Beside(c)), Beside(c), () => c.IsChecked = !c.IsChecked, c);
                     break;
                 case Switch sw:
-                    Add("switch" + Named(sw) + (sw.IsToggled ? " on" : " off"), sw.StyleId, () => sw.IsToggled = !sw.IsToggled, sw);
+                    Add("switch" + Named(sw) + (sw.IsToggled ? " on " : " off ") + Show(Beside(sw)), Beside(sw), () => sw.IsToggled = !sw.IsToggled, sw);
                     break;
                 case RadioButton r:
-                    Add("radio" + Named(r) + (r.IsChecked ? " (o) " : " ( ) ") + Show(r.ContentAsString()), r.ContentAsString(), () => r.IsChecked = true, r);
+                    string says = string.IsNullOrEmpty(r.ContentAsString()) ? Beside(r) : r.ContentAsString();
+                    Add("radio" + Named(r) + (r.IsChecked ? " (o) " : " ( ) ") + Show(says), says, () => r.IsChecked = true, r);
                     break;
                 case Picker p:
                     Add("picker" + Named(p) + " " + Show(p.Title) + ": " + (p.SelectedIndex >= 0 ? Show(p.Items[p.SelectedIndex]) : "-") + " [" + string.Join(" | ", p.Items.Select(Show)) + "]",
@@ -164,9 +168,10 @@ namespace StandInPhone
                     Rows(iv);
                     break;
                 case Maps.Map m:
-                    Line("map (" + m.Pins.Count + " pins)");
+                    var centre = m.VisibleRegion?.Center ?? default;
+                    Add("map" + Named(m) + " (" + m.Pins.Count + " pins" + (m.VisibleRegion == null ? "" : ", around " + At(centre)) + ")", "map", () => m.SendMapClicked(centre), m);
                     foreach (var pin in m.Pins)
-                        Line("pin " + Show(pin.Label) + " at " + pin.Position.Latitude.ToString("0.#####", CultureInfo.InvariantCulture) + ", " + pin.Position.Longitude.ToString("0.#####", CultureInfo.InvariantCulture));
+                        Line("pin " + Show(pin.Label) + " at " + At(pin.Position));
                     break;
                 case WebView w:
                     Line("web " + (w.Source is UrlWebViewSource u ? u.Url : w.Source is HtmlWebViewSource h ? "page (" + (h.Html?.Length ?? 0) + " characters of html)" : "-"));
@@ -388,6 +393,12 @@ namespace StandInPhone
             Collect(e);
             return string.Join(" | ", texts);
         }
+
+        static string At(Maps.Position p) => p.Latitude.ToString("0.#####", CultureInfo.InvariantCulture) + ", " + p.Longitude.ToString("0.#####", CultureInfo.InvariantCulture);
+
+        // What a check box, switch or radio button says: the labels beside it.
+        static string Beside(View v) => v.Parent is Layout<View> layout
+            ? string.Join(" ", layout.Children.OfType<Label>().Where(l => l.IsVisible && !IsIcon(LabelText(l))).Select(LabelText)) : "";
 
         static string LabelText(Label l) => l.FormattedText != null ? string.Concat(l.FormattedText.Spans.Select(s => s.Text)) : l.Text;
 

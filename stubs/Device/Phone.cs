@@ -1,6 +1,6 @@
 // The stand-in phone: starts the app as Android does (MainApplication, then the activity marked
 // MainLauncher), runs its UI thread until it is idle, and carries out what the user does on the
-// screen (type, tap, pick, back, menu) and what happens to the phone (push messages, a new
+// screen (type, tap, pick, back, menu, scroll) and what happens to the phone (push messages, a new
 // messaging token, network, Bluetooth devices in range, the camera).
 using System.Diagnostics;
 using System.Reflection;
@@ -118,6 +118,10 @@ namespace StandInPhone
                 case "menu":
                     (StandInPhone.Screen.Chain(FormsApp.Current).OfType<FlyoutPage>().FirstOrDefault() ?? throw new PhoneError("this screen has no menu")).IsPresented = true;
                     break;
+                case "scroll":
+                    shown ??= StandInPhone.Screen.Show(FormsApp.Current, alerts, PopupNavigation.Instance.Stack);
+                    StandInPhone.Screen.ScrollToEnd(shown.Lists.FirstOrDefault(l => rest.Length == 0 || Same(l.StyleId, rest)) ?? throw new PhoneError("no list to scroll" + (rest.Length == 0 ? "" : " called \"" + rest + "\"")));
+                    break;
                 case "push":
                     var data = new Dictionary<string, string>();
                     foreach (Match m in Regex.Matches(rest, "([^\\s=]+)=(\"([^\"]*)\"|\\S*)"))
@@ -156,7 +160,7 @@ namespace StandInPhone
                     PhoneState.NextPhoto = rest.Length == 0 ? null : Path.GetFullPath(Unquote(rest));
                     break;
                 default:
-                    throw new PhoneError("unknown command \"" + verb + "\" (type, tap, pick, back, menu, push, token, open, offline, online, ble, scan, photo, quit)");
+                    throw new PhoneError("unknown command \"" + verb + "\" (type, tap, pick, back, menu, scroll, push, token, open, offline, online, ble, scan, photo, quit)");
             }
         }
 

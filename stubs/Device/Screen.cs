@@ -31,6 +31,7 @@ namespace StandInPhone
 
         readonly StringBuilder text = new StringBuilder();
         public readonly List<Target> Targets = new List<Target>();
+        public readonly List<ItemsView> Lists = new List<ItemsView>();     // the lists on screen that can be scrolled
         bool numbered = true;   // false for what a dialog or popup covers: shown, but out of reach
         bool inGroup;           // inside a tappable row or frame, whose line already holds its labels
         View rowTap;            // the view whose tap gesture is its row's tap
@@ -240,6 +241,8 @@ namespace StandInPhone
         {
             var items = iv.ItemsSource?.Cast<object>().Where(x => x != null).ToList() ?? new List<object>();
             var made = rows.GetOrCreateValue(iv);
+            if (numbered)
+                Lists.Add(iv);
             foreach (var gone in made.Keys.Where(k => !items.Contains(k)).ToList())
             {
                 iv.RemoveLogicalChild(made[gone]);
@@ -303,6 +306,20 @@ namespace StandInPhone
             }
             if (lv.FooterElement is View footer)
                 Walk(footer);
+        }
+
+        // The last row reached by scrolling, per items source (a new source starts at the top).
+        static readonly ConditionalWeakTable<object, StrongBox<int>> reached = new ConditionalWeakTable<object, StrongBox<int>>();
+
+        // A drag to the end of the list: while it moves, the list reports every row that comes into
+        // view as the last visible one, as a real list does, up to its last row; at the last row it reports nothing.
+        public static void ScrollToEnd(ItemsView iv)
+        {
+            var items = iv.ItemsSource?.Cast<object>().ToList() ?? new List<object>();
+            var last = iv.ItemsSource == null ? new StrongBox<int>(-1) : reached.GetValue(iv.ItemsSource, _ => new StrongBox<int>(-1));
+            for (int i = last.Value + 1; i < items.Count; i++)
+                iv.SendScrolled(new ItemsViewScrolledEventArgs { VerticalDelta = 1, VerticalOffset = i, FirstVisibleItemIndex = Math.Max(0, i - 4), CenterItemIndex = Math.Max(0, i - 2), LastVisibleItemIndex = i });
+            last.Value = Math.Max(last.Value, items.Count - 1);
         }
 
         static void Select(SelectableItemsView s, object item)

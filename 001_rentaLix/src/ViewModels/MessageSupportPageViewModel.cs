@@ -268,6 +268,7 @@ namespace rentaLix.ViewModels
                     cubeListModels = new List<CubeListModel>(resp.Data);
                     cubemodel = resp.Data[0];
                     SelectCube = cubemodel.FriendlyName;
+                    deviceId = cubemodel.device_idx;
                 }
                
 

@@ -42,6 +42,7 @@ namespace StandInPhone
         public void Start()
         {
             MainLooper.Prepare();
+            PopupNavigation.Instance.Clear();
             timers = Timer.ActiveCount;
             context = new UiContext(SynchronizationContext.Current);
             SynchronizationContext.SetSynchronizationContext(context);

@@ -44,6 +44,9 @@ namespace Rg.Plugins.Popup.Services
             page.Parent = null;
         }
 
+        // The app was closed: its popups went with it (the phone starts the next run without them).
+        internal void Clear() => _stack.Clear();
+
         // The user taps outside the top popup.
         internal Task BackgroundClicked()
         {

@@ -45,6 +45,9 @@ namespace StandInPhone
             timers = Timer.ActiveCount;
             context = new UiContext(SynchronizationContext.Current);
             SynchronizationContext.SetSynchronizationContext(context);
+            // A start is a new process: no popup of the app's previous run is left on the screen.
+            if (PopupNavigation.Instance.Stack.Count > 0)
+                PopupNavigation.Instance.PopAllAsync();
             MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, alert) => alerts.Add(alert));
             (notified, opened, shared) = (Android.App.NotificationManager.Posted.Count, PhoneState.Opened.Count, PhoneState.Shared.Count);
             droid = Assembly.Load("rentaLix.Droid");

@@ -100,6 +100,15 @@ namespace rentaLix.Tests
         }
 
         [Fact]
+        public void OfflineStartWithTokenWaitsForInternetThenGoesOn()
+        {
+            Login("alice", "alice1");
+            Run("offline");
+            Assert.Contains("=== InternetConnectivity", Restart());
+            Assert.Contains("=== HomePage", Run("online"));
+        }
+
+        [Fact]
         public void UpdateAvailableAsksFirstUpdateOpensStoreLaterGoesOn()
         {
             Login("alice", "alice1");

@@ -42,13 +42,11 @@ namespace StandInPhone
         public void Start()
         {
             MainLooper.Prepare();
+            // A start is a new process: no popup of the app's previous run is left on the screen.
             PopupNavigation.Instance.Clear();
             timers = Timer.ActiveCount;
             context = new UiContext(SynchronizationContext.Current);
             SynchronizationContext.SetSynchronizationContext(context);
-            // A start is a new process: no popup of the app's previous run is left on the screen.
-            if (PopupNavigation.Instance.Stack.Count > 0)
-                PopupNavigation.Instance.PopAllAsync();
             MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, alert) => alerts.Add(alert));
             (notified, opened, shared) = (Android.App.NotificationManager.Posted.Count, PhoneState.Opened.Count, PhoneState.Shared.Count);
             droid = Assembly.Load("rentaLix.Droid");
@@ -251,7 +249,7 @@ namespace StandInPhone
                 var due = MainLooper.NextDue;
                 bool timing = Timer.ActiveCount > timers;
                 bool soon = clock.Elapsed < DelayWindow && (due != null && clock.Elapsed + due.Value < DelayWindow || timing);
-                bool busy = (context.Running > 0 && timing) || CrossBluetoothLE.Current.Adapter.IsScanning || ShowsLoading();
+                bool busy = (context.Running > 0 && timing) || CrossBluetoothLE.Current.Adapter.IsScanning || (ShowsLoading() && timing);
                 if (!soon && !busy && clock.Elapsed - lastRan > Quiet)
                     break;
                 Thread.Sleep(10);

@@ -180,8 +180,6 @@ namespace rentaLix.ViewModels
                         await _navigationService.GoBackAsync();
                         break;
                     case "Reset":
-                        IsBusy = true;
-
                         if (string.IsNullOrEmpty(Password?.Trim()) && string.IsNullOrEmpty(ConfirmPassword?.Trim()))
                         {
                             await PopupNavigation.Instance.PushAsync(new AlertPop_Up(AppResources.Alert, AppResources.Confirmpasswordcantbeempty), true);

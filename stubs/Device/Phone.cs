@@ -33,6 +33,8 @@ namespace StandInPhone
         long timers;
         int notified, opened, shared;
 
+        static Phone() => DiagnosticListener.AllListeners.Subscribe(new Calls());
+
         public Phone(string dataFolder)
         {
             PhoneState.DataFolder = dataFolder;
@@ -249,7 +251,7 @@ namespace StandInPhone
                 var due = MainLooper.NextDue;
                 bool timing = Timer.ActiveCount > timers;
                 bool soon = clock.Elapsed < DelayWindow && (due != null && clock.Elapsed + due.Value < DelayWindow || timing);
-                bool busy = (context.Running > 0 && timing) || CrossBluetoothLE.Current.Adapter.IsScanning || (ShowsLoading() && timing);
+                bool busy = Calls.Running || (context.Running > 0 && timing) || CrossBluetoothLE.Current.Adapter.IsScanning || (ShowsLoading() && timing);
                 if (!soon && !busy && clock.Elapsed - lastRan > Quiet)
                     break;
                 Thread.Sleep(10);
@@ -284,6 +286,28 @@ namespace StandInPhone
         }
 
         static string Unquote(string s) => s.Length >= 2 && s.StartsWith("\"") && s.EndsWith("\"") ? s.Substring(1, s.Length - 2) : s;
+
+        // Counts the app's web calls under way, from the events .NET's HTTP client reports.
+        class Calls : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
+        {
+            static int running;
+
+            public static bool Running => Volatile.Read(ref running) > 0;
+            public void OnNext(DiagnosticListener listener)
+            {
+                if (listener.Name == "HttpHandlerDiagnosticListener")
+                    listener.Subscribe(this);
+            }
+            public void OnNext(KeyValuePair<string, object> e)
+            {
+                if (e.Key == "System.Net.Http.HttpRequestOut.Start")
+                    Interlocked.Increment(ref running);
+                else if (e.Key == "System.Net.Http.HttpRequestOut.Stop")
+                    Interlocked.Decrement(ref running);
+            }
+            public void OnCompleted() { }
+            public void OnError(Exception error) { }
+        }
 
         // The UI thread's SynchronizationContext (the looper's), counting the app's async void
         // methods that are still running: they report to it when they start and end.

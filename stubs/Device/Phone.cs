@@ -238,6 +238,8 @@ namespace StandInPhone
                     lastRan = clock.Elapsed;
                     continue;
                 }
+                if (Render())
+                    continue;
                 var due = MainLooper.NextDue;
                 bool timing = Timer.ActiveCount > timers;
                 bool soon = clock.Elapsed < DelayWindow && (due != null && clock.Elapsed + due.Value < DelayWindow || timing);
@@ -247,6 +249,20 @@ namespace StandInPhone
                 Thread.Sleep(10);
             }
             timers = Timer.ActiveCount;
+        }
+
+        // Android gives the main page and the pages on screen their renderers, which makes them
+        // platform-enabled: a page's DisplayAlert waits for that. True when a page got one now.
+        static bool Render()
+        {
+            var app = FormsApp.Current;
+            if (app?.MainPage == null)
+                return false;
+            var enabled = typeof(VisualElement).GetProperty("IsPlatformEnabled", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            var pages = StandInPhone.Screen.Chain(app).Append(app.MainPage).Where(p => !(bool)enabled.GetValue(p)).ToList();
+            foreach (var page in pages)
+                enabled.SetValue(page, true);
+            return pages.Count > 0;
         }
 
         static bool ShowsLoading()

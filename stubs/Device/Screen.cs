@@ -257,11 +257,13 @@ namespace StandInPhone
                     Line(Show(iv.EmptyView.ToString()));
                 return;
             }
+            var shownNow = new List<int>();
             for (int i = 0; i < items.Count; i++)
             {
                 var item = items[i];
                 if (!made.TryGetValue(item, out var view))
                 {
+                    shownNow.Add(i);
                     var template = iv.ItemTemplate is DataTemplateSelector sel ? sel.SelectTemplate(item, iv) : iv.ItemTemplate;
                     view = template?.CreateContent() as View ?? new Label { Text = item.ToString() };
                     view.BindingContext = item;
@@ -278,6 +280,10 @@ namespace StandInPhone
                     Group("row " + (i + 1) + ": ", view, tapView == null ? null : Tapper(tapView), tapView);
                 }
             }
+            // The whole list is on this screen: the rows shown for the first time scrolled into view,
+            // one after another, as a finger scrolling a real list to its end reports them.
+            foreach (int last in shownNow)
+                iv.SendScrolled(new ItemsViewScrolledEventArgs { FirstVisibleItemIndex = 0, CenterItemIndex = last / 2, LastVisibleItemIndex = last, VerticalDelta = 1 });
         }
 
         void ListRows(ListView lv)
@@ -292,8 +298,10 @@ namespace StandInPhone
                 Action tap = () => lv.NotifyRowTapped(index, cell);
                 if (cell is ViewCell vc && vc.View != null)
                 {
+                    // A row whose view has a tap gesture takes the tap itself, as on a phone.
+                    var tapView = FirstTappable(vc.View);
                     if (vc.View.IsVisible)
-                        Group("row " + (i + 1) + ": ", vc.View, tap);
+                        Group("row " + (i + 1) + ": ", vc.View, tapView == null ? tap : Tapper(tapView), tapView);
                 }
                 else
                 {

@@ -65,10 +65,10 @@ namespace rentaLix.ViewModels
             if (parameters.Count != 0)
             {
                 AlertDetailsModel = parameters["Sender"] as AlertModel;
-                // These assignments raise change notifications for GpsIcon, CameraDisable and
-                // CubeName, so bound views re-read getters that are computed from the new alert.
+                // These assignments raise change notifications for GpsIcon, CameraDisable, AwiakTime
+                // and CubeName, so bound views re-read getters that are computed from the new alert.
                 // They must run after AlertDetailsModel is set.
-                GpsIcon = CameraDisable = "";
+                GpsIcon = CameraDisable = AwiakTime = "";
                 CubeName = "";
                 // "minute" is used only for exactly 1, so 0 gives "0 minutes".
                 if (AlertDetailsModel.Sleep == 1)

@@ -27,6 +27,8 @@ namespace Android.OS
         internal static void Prepare()
         {
             uiThread = Thread.CurrentThread;
+            lock (queue)
+                queue.Clear();  // a new process: nothing posted by an app started before runs (timers included)
             SynchronizationContext.SetSynchronizationContext(new LooperContext());
         }
 

@@ -42,6 +42,10 @@ namespace StandInPhone
         public void Start()
         {
             MainLooper.Prepare();
+            // A new app process: no popup or scrolled list is left from an app started before in this one.
+            if (PopupNavigation.Instance.Stack.Count > 0)
+                PopupNavigation.Instance.PopAllAsync();
+            StandInPhone.Screen.Scrolled = false;
             timers = Timer.ActiveCount;
             context = new UiContext(SynchronizationContext.Current);
             SynchronizationContext.SetSynchronizationContext(context);
@@ -60,6 +64,12 @@ namespace StandInPhone
         public string Run(string command)
         {
             string error = null;
+            // The app answers a list scrolled on the last screen before the user's next command.
+            if (StandInPhone.Screen.Scrolled)
+            {
+                StandInPhone.Screen.Scrolled = false;
+                WaitIdle();
+            }
             try
             {
                 Do(command.Trim());

@@ -25,6 +25,8 @@ namespace StandInPhone
     {
         // A picker or date picker whose dialog the app opened with Focus().
         public static VisualElement OpenPicker;
+        // A list on the last screen showed rows for the first time (see Rows).
+        public static bool Scrolled;
         static readonly ConditionalWeakTable<VisualElement, object> hooked = new ConditionalWeakTable<VisualElement, object>();
         // The views made from a CollectionView's ItemTemplate, kept per item as a real list recycles them.
         static readonly ConditionalWeakTable<ItemsView, Dictionary<object, View>> rows = new ConditionalWeakTable<ItemsView, Dictionary<object, View>>();
@@ -282,6 +284,7 @@ namespace StandInPhone
             }
             // The whole list is on this screen: the rows shown for the first time scrolled into view,
             // one after another, as a finger scrolling a real list to its end reports them.
+            Scrolled |= shownNow.Count > 0;
             foreach (int last in shownNow)
                 iv.SendScrolled(new ItemsViewScrolledEventArgs { FirstVisibleItemIndex = 0, CenterItemIndex = last / 2, LastVisibleItemIndex = last, VerticalDelta = 1 });
         }

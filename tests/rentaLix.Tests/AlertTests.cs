@@ -57,7 +57,7 @@ namespace rentaLix.Tests
         {
             Alerts();
             State.Alerts.RemoveAll(a => a.alertlog_idx == 1);
-            var screen = Run("tap pull to refresh");
+            var screen = Run("tap refresh");
             Assert.Contains("| Shock |", screen.Split('\n').First(l => l.Contains("row 1:")));
             Assert.Contains("row 20:", screen);
             Assert.DoesNotContain("row 21:", screen);

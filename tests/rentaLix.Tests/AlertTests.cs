@@ -31,9 +31,8 @@ namespace rentaLix.Tests
             return answer.Content.Headers.ContentType?.MediaType + " " + answer.Content.ReadAsStringAsync().GetAwaiter().GetResult();
         }
 
-        static string Url(string screen, string start) =>
-            screen.Split('\n').Select(l => l.IndexOf(start)).Zip(screen.Split('\n')).Where(x => x.First >= 0)
-                .Select(x => x.Second.Substring(x.First).Split(' ')[0]).First();
+        // The first address on the screen (up to a space: the photo's address ends in a local time).
+        static string Url(string screen) => screen.Substring(screen.IndexOf("http://")).Split(' ', '\n')[0];
 
         [Fact]
         public void ListShowsTwentyNewestFirstThenTheEndOfTheListLoadsTheLastPage()
@@ -164,14 +163,14 @@ namespace rentaLix.Tests
             Alerts();
             var screen = Run("tap row 2:", "tap ImageUrl");
             Assert.Contains("=== ImagePage", screen);
-            Assert.StartsWith("image/", Get(Url(screen, "http://")));
+            Assert.StartsWith("image/", Get(Url(screen)));
             screen = Run("back", "tap Map");
             Assert.Contains("=== MapPage", screen);
             Assert.Contains("pin My Location at 51.502, -3.182", screen);
             screen = Run("back", "tap Alert Location");
             Assert.Contains("=== AlertMap", screen);
             Assert.Contains("AlertPath?AlertLog_id=2", screen);
-            var page = Get(Url(screen, "http://"));
+            var page = Get(Url(screen));
             Assert.StartsWith("text/html", page);
             Assert.Contains("Shed Cube", page);
         }

@@ -291,8 +291,10 @@ namespace StandInPhone
         class Calls : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
         {
             static int running;
+            static long stopped;
 
-            public static bool Running => Volatile.Read(ref running) > 0;
+            // A call counts until its answer had a moment to reach the app's code on the UI thread.
+            public static bool Running => Volatile.Read(ref running) > 0 || Environment.TickCount64 - Interlocked.Read(ref stopped) < 300;
             public void OnNext(DiagnosticListener listener)
             {
                 if (listener.Name == "HttpHandlerDiagnosticListener")
@@ -303,7 +305,10 @@ namespace StandInPhone
                 if (e.Key == "System.Net.Http.HttpRequestOut.Start")
                     Interlocked.Increment(ref running);
                 else if (e.Key == "System.Net.Http.HttpRequestOut.Stop")
+                {
+                    Interlocked.Exchange(ref stopped, Environment.TickCount64);
                     Interlocked.Decrement(ref running);
+                }
             }
             public void OnCompleted() { }
             public void OnError(Exception error) { }

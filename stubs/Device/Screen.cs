@@ -300,8 +300,10 @@ namespace StandInPhone
                 Action tap = () => lv.NotifyRowTapped(index, cell);
                 if (cell is ViewCell vc && vc.View != null)
                 {
+                    // A row whose view has a tap gesture takes the tap itself, as on a phone.
+                    var tapView = FirstTappable(vc.View);
                     if (vc.View.IsVisible)
-                        Group("row " + (i + 1) + ": ", vc.View, tap);
+                        Group("row " + (i + 1) + ": ", vc.View, tapView == null ? tap : Tapper(tapView), tapView);
                 }
                 else
                 {

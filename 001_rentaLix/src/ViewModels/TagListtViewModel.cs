@@ -198,6 +198,7 @@ namespace rentaLix.ViewModels
                         await PopupNavigation.Instance.PopAllAsync();
                             await PopupNavigation.Instance.PushAsync(new NewConfirmPopup(AppResources.Confirmation, AppResources.cancelthisoffconfiguration, async () =>
                             {
+                                await PopupNavigation.Instance.PopAsync();
                                 IsBusy = true;
                                 LoadingText = AppResources.Pleasewait;
                                 // result.Data is read when the user confirms, not when the dialog

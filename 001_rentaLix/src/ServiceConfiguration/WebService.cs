@@ -40,7 +40,7 @@ namespace rentaLix.ServiceConfiguration
                     if (!response.IsSuccessStatusCode)
                         return new WebServiceResult<T> { ErrorCode = (int)response.StatusCode, ErrorMessage = response.ReasonPhrase };
                     var body = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-                    return JsonConvert.DeserializeObject<WebServiceResult<T>>(body)
+                    return JsonConvert.DeserializeObject<WebServiceResult<T>>(body, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore })
                         ?? new WebServiceResult<T> { ErrorCode = -1, ErrorMessage = "The server sent no answer." };
                 }
             }

@@ -156,9 +156,13 @@ namespace Android.App
     {
         public Intent Intent { get; private set; }
 
+        // The activity in front (the last one started).
+        internal static Activity Resumed;
+
         internal void Start(Intent intent)
         {
             Intent = intent;
+            Resumed = this;
             OnCreate(null, null);
             OnResume();
         }

@@ -26,6 +26,9 @@ namespace Android.OS
 
         internal static void Prepare()
         {
+            // A new process: nothing of an earlier run (a Device.StartTimer still ticking) is queued.
+            lock (queue)
+                queue.Clear();
             uiThread = Thread.CurrentThread;
             SynchronizationContext.SetSynchronizationContext(new LooperContext());
         }

@@ -45,6 +45,9 @@ namespace StandInPhone
             timers = Timer.ActiveCount;
             context = new UiContext(SynchronizationContext.Current);
             SynchronizationContext.SetSynchronizationContext(context);
+            // The app starts with no popup of an earlier run left open.
+            if (PopupNavigation.Instance.Stack.Count > 0)
+                PopupNavigation.Instance.PopAllAsync(false);
             MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, alert) => alerts.Add(alert));
             (notified, opened, shared) = (Android.App.NotificationManager.Posted.Count, PhoneState.Opened.Count, PhoneState.Shared.Count);
             droid = Assembly.Load("rentaLix.Droid");
@@ -85,13 +88,20 @@ namespace StandInPhone
             errors.Clear();
             var posted = Android.App.NotificationManager.Posted;
             for (; notified < posted.Count; notified++)
-                s.AppendLine($"* notification {notified + 1}: {posted[notified].Title}: {posted[notified].Text}  (open {notified + 1})");
+                s.AppendLine($"* notification {notified + 1}: {posted[notified].Title}: {posted[notified].Text}  (open {notified + 1})  {Channel(posted[notified])}");
             for (; opened < PhoneState.Opened.Count; opened++)
                 s.AppendLine("* opened " + PhoneState.Opened[opened]);
             for (; shared < PhoneState.Shared.Count; shared++)
                 s.AppendLine("* shared " + PhoneState.Shared[shared]);
             shown = StandInPhone.Screen.Show(FormsApp.Current, alerts, PopupNavigation.Instance.Stack);
             return s.Append(shown).ToString();
+        }
+
+        // The notification's channel as the phone's settings list it: id, name and its own sound.
+        static string Channel(Android.App.Notification n)
+        {
+            Android.App.NotificationManager.Channels.TryGetValue(n.ChannelId ?? "", out var c);
+            return "[channel " + n.ChannelId + (c == null ? "" : " \"" + c.Name + "\"" + (c.Sound == null ? "" : ", sound " + c.Sound)) + "]";
         }
 
         void Do(string command)
@@ -215,7 +225,8 @@ namespace StandInPhone
 
         // Idle: nothing ran for a moment, no Loading overlay, no Bluetooth scan, no timer (a
         // Device.StartTimer, a Task.Delay) due soon after the command, and no async void method of
-        // the app still waiting on a timer (an HTTP call's timeout runs while it is under way).
+        // the app still waiting on a timer (an HTTP call's timeout runs while it is under way) or on
+        // work of the thread pool (an answer read after the call), and no splash in front.
         void WaitIdle()
         {
             var clock = Stopwatch.StartNew();
@@ -241,12 +252,23 @@ namespace StandInPhone
                 var due = MainLooper.NextDue;
                 bool timing = Timer.ActiveCount > timers;
                 bool soon = clock.Elapsed < DelayWindow && (due != null && clock.Elapsed + due.Value < DelayWindow || timing);
-                bool busy = (context.Running > 0 && timing) || CrossBluetoothLE.Current.Adapter.IsScanning || ShowsLoading();
+                bool busy = (context.Running > 0 && (timing || PoolWorking())) || CrossBluetoothLE.Current.Adapter.IsScanning || ShowsLoading() || InSplash();
                 if (!soon && !busy && clock.Elapsed - lastRan > Quiet)
                     break;
                 Thread.Sleep(10);
             }
             timers = Timer.ActiveCount;
+        }
+
+        // A NoHistory activity (the splash) is in front: it starts the next one by itself.
+        static bool InSplash() => Android.App.Activity.Resumed?.GetType().GetCustomAttribute<Android.App.ActivityAttribute>()?.NoHistory == true;
+
+        // Worker threads of the pool at work, besides this one.
+        static bool PoolWorking()
+        {
+            ThreadPool.GetAvailableThreads(out int available, out _);
+            ThreadPool.GetMaxThreads(out int max, out _);
+            return max - available > (Thread.CurrentThread.IsThreadPoolThread ? 1 : 0);
         }
 
         static bool ShowsLoading()

@@ -26,9 +26,10 @@ namespace Android.OS
 
         internal static void Prepare()
         {
-            uiThread = Thread.CurrentThread;
+            // A new process: nothing of an earlier run (a Device.StartTimer still ticking) is queued.
             lock (queue)
-                queue.Clear();  // a new process: nothing posted by an app started before runs (timers included)
+                queue.Clear();
+            uiThread = Thread.CurrentThread;
             SynchronizationContext.SetSynchronizationContext(new LooperContext());
         }
 

@@ -189,6 +189,9 @@ namespace Android.App
 
     public class AlertDialog
     {
+        // The dialogs shown, oldest first, for the phone's screen.
+        internal static readonly List<string> Shown = new List<string>();
+
         // The phone shows the dialog as text: title, message and its button.
         public class Builder
         {
@@ -216,7 +219,7 @@ namespace Android.App
                 return this;
             }
 
-            public void Show() => Console.WriteLine($"[dialog] {title}: {message}" + (positive == null ? "" : $" [{positive}]"));
+            public void Show() => Shown.Add($"{title}: {message}" + (positive == null ? "" : $" [{positive}]"));
         }
     }
 }

@@ -31,7 +31,7 @@ namespace StandInPhone
         UiContext context;
         Screen shown;
         long timers;
-        int notified, opened, shared;
+        int notified, opened, shared, dialogs;
 
         static Phone() => DiagnosticListener.AllListeners.Subscribe(new Calls());
 
@@ -50,7 +50,7 @@ namespace StandInPhone
             context = new UiContext(SynchronizationContext.Current);
             SynchronizationContext.SetSynchronizationContext(context);
             MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, alert) => alerts.Add(alert));
-            (notified, opened, shared) = (Android.App.NotificationManager.Posted.Count, PhoneState.Opened.Count, PhoneState.Shared.Count);
+            (notified, opened, shared, dialogs) = (Android.App.NotificationManager.Posted.Count, PhoneState.Opened.Count, PhoneState.Shared.Count, Android.App.AlertDialog.Shown.Count);
             droid = Assembly.Load("rentaLix.Droid");
             var app = (Android.App.Application)Activator.CreateInstance(droid.GetTypes().Single(t => t.IsDefined(typeof(Android.App.ApplicationAttribute))),
                 IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
@@ -94,6 +94,8 @@ namespace StandInPhone
                 s.AppendLine($"* notification {notified + 1}: {posted[notified].Title}: {posted[notified].Text}  (open {notified + 1})  {Channel(posted[notified])}");
             for (; opened < PhoneState.Opened.Count; opened++)
                 s.AppendLine("* opened " + PhoneState.Opened[opened]);
+            for (; dialogs < Android.App.AlertDialog.Shown.Count; dialogs++)
+                s.AppendLine("* dialog " + Android.App.AlertDialog.Shown[dialogs]);
             for (; shared < PhoneState.Shared.Count; shared++)
                 s.AppendLine("* shared " + PhoneState.Shared[shared]);
             shown = StandInPhone.Screen.Show(FormsApp.Current, alerts, PopupNavigation.Instance.Stack);

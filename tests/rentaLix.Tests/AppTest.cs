@@ -60,6 +60,8 @@ namespace rentaLix.Tests
 
         public void Dispose()
         {
+            // The phone's UI thread is gone with the test: the server stops without its context.
+            SynchronizationContext.SetSynchronizationContext(null);
             Server.StopAsync().GetAwaiter().GetResult();
             Directory.Delete(data, true);
         }

@@ -161,19 +161,8 @@ namespace rentaLix.Tests
         public void BluetoothPageListsProductDevicesInRangeOrSaysWhy()
         {
             Cubes();
-            var console = Console.Out;
-            var printed = new StringWriter();
-            Console.SetOut(printed);
-            string screen;
-            try
-            {
-                screen = Run("tap 2");
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
-            Assert.Contains("[dialog] Location settings", printed.ToString());
+            var screen = Run("tap 2");
+            Assert.Contains("* dialog Location settings", screen);
             Assert.Contains("=== BluetoothPage", screen);
             Assert.Contains("No dorneTor Device nearby", screen);
 
@@ -185,14 +174,10 @@ namespace rentaLix.Tests
             Assert.Contains("Please turn on bluetooth in your device.", screen);
         }
 
-        // Popups and the phone's radio outlive the app in this process: leave them as a new phone has
-        // them. The phone's UI context is taken off again before the server stops (it would wait on it).
+        // The phone's radio outlives the app in this process: leave it on, as a new phone has it.
         void IDisposable.Dispose()
         {
-            var context = SynchronizationContext.Current;
-            PopupNavigation.Instance.PopAllAsync();
             Run("ble on");
-            SynchronizationContext.SetSynchronizationContext(context);
             Dispose();
         }
     }

@@ -15,7 +15,7 @@ namespace rentaLix.Tests
         }
 
         [Fact]
-        public void WithSavedTokenOpensOneTimeLoginPage()
+        public void WithSavedTokenOneTimeLoginOpensHomeWithoutLoginPage()
         {
             Login("alice", "alice1");
             var screen = Restart();
@@ -29,6 +29,8 @@ namespace rentaLix.Tests
             Start();
             var screen = Run("type Username alice", "tap Forgot password");
             Assert.Contains("=== ForgotPasswordPage", screen);
+            // LoginPage's view model hands the typed name on to the next page.
+            Assert.Contains("entry \"alice\" (Username)", screen);
         }
     }
 }

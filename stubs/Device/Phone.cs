@@ -232,7 +232,8 @@ namespace StandInPhone
 
         static bool Same(string a, string b) => string.Equals(a?.Trim(), b, StringComparison.OrdinalIgnoreCase);
 
-        // Idle: nothing ran for a moment, no Loading overlay, no Bluetooth scan, no timer (a
+        // Idle: nothing ran for a moment, no web call of the app under way, no Loading overlay while
+        // a call or delay runs, no Bluetooth scan, no timer (a
         // Device.StartTimer, a Task.Delay) due soon after the command, and no async void method of
         // the app still waiting on a timer (an HTTP call's timeout runs while it is under way) or on
         // work of the thread pool (an answer read after the call), and no splash in front.

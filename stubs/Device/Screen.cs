@@ -3,6 +3,7 @@
 using System.Globalization;
 using System.Runtime.CompilerServices;
 using System.Text;
+using System.Text.RegularExpressions;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
@@ -419,7 +420,9 @@ namespace StandInPhone
         static string Beside(View v) => v.Parent is Layout<View> layout
             ? string.Join(" ", layout.Children.OfType<Label>().Where(l => l.IsVisible && !IsIcon(LabelText(l))).Select(LabelText)) : "";
 
-        static string LabelText(Label l) => l.FormattedText != null ? string.Concat(l.FormattedText.Spans.Select(s => s.Text)) : l.Text;
+        // A label of TextType Html shows its text without the tags, as a phone does.
+        static string LabelText(Label l) => l.FormattedText != null ? string.Concat(l.FormattedText.Spans.Select(s => s.Text))
+            : l.TextType == TextType.Html && l.Text != null ? Regex.Replace(Regex.Replace(l.Text, "<[^>]*>", " "), @"\s+", " ") : l.Text;
 
         static string Named(Element e) => string.IsNullOrEmpty(e.StyleId) ? "" : " #" + e.StyleId;
 

@@ -95,11 +95,13 @@ namespace rentaLix.Tests
             Assert.Contains("Please enter your Confirm Email.", screen);
             Assert.Contains("Please select your DOB.", screen);
 
-            screen = Run("type \"Full Name\" john smith", "type Email john@example", "type \"Confirm Email\" john@example.test");
+            screen = Run("type \"Full Name\" john smith", "type Email john@example", "type \"Confirm Email\" john@example");
             Assert.Contains("entry \"John smith\"", screen);
             Assert.Contains("Please enter your valid Email.", screen);
+            Assert.DoesNotContain("Confirm Email.", screen);
+            screen = Run("type Email john@example.test");
             Assert.Contains("Entered Email and Confirm Email do not match.", screen);
-            screen = Run("type Email john@example.test", "type D.O.B 31-Feb-1990", "tap Save");
+            screen = Run("type \"Confirm Email\" john@example.test", "type D.O.B 31-Feb-1990", "tap Save");
             Assert.DoesNotContain("Please select your DOB.", screen);
             Assert.Contains("The date of birth is not a valid date.", screen);
 
@@ -112,36 +114,35 @@ namespace rentaLix.Tests
             Assert.DoesNotContain(State.StockDevices, d => d.serial_no == "SN2001");
         }
 
-        // CompleteRegistration's fields, by number (the page is built in code, without texts):
-        // 1 full name, 2 e-mail, 3 mobile (shown while it is short), then address, post code, the
-        // country row, the birth date and the Save and Cancel buttons.
         [Fact]
         public void CompleteRegistrationValidatesAndCompletesTheSignUp()
         {
             var screen = Login("carol", "carol1");
             Assert.Contains("=== CompleteRegistration", screen);
-            Assert.Contains("1. entry \"Carol Evans\"", screen);
-            screen = Run("type 2 carol@bad");
+            Assert.Contains("entry \"Carol Evans\" (Full Name)", screen);
+            Assert.Contains("button [Save]", screen);
+            Assert.Contains("button [Cancel]", screen);
+            screen = Run("type Email carol@bad");
             Assert.Contains("Please enter your valid Email.", screen);
-            screen = Run("type 2 carol@example.test", "tap 10");
+            screen = Run("type Email carol@example.test", "tap Save");
             Assert.Contains("Please enter postal code.", screen);
             Assert.Contains("Please select country", screen);
-            Assert.Contains("Date is incorrect.", screen);
+            Assert.Contains("Please select your DOB.", screen);
 
             screen = Run("tap 8");
             Assert.Contains("=== popup CountryPopUp", screen);
             foreach (var country in State.Countries)
                 Assert.Contains(": " + country.Text + " (tap)", screen);
-            screen = Run("tap France", "type 3 07700900003", "type 3 3 High Street", "type 4 CF3 1AB");
+            screen = Run("tap France", "type \"Mobile No\" 07700900003", "type Address1 \"3 High Street\"", "type \"Post Code\" \"CF3 1AB\"");
             Assert.Contains("entry \"France\"", screen);
             Assert.DoesNotContain("Please select country", screen);
-            screen = Run("type 8 31021990");
+            screen = Run("type D.O.B 31021990");
             Assert.Contains("Date is incorrect.", screen);
-            screen = Run("type 8 01011990");
-            Assert.Contains("8. entry \"01-Jan-1990\"", screen);
+            screen = Run("type D.O.B 01011990");
+            Assert.Contains("entry \"01-Jan-1990\" (D.O.B)", screen);
             Assert.DoesNotContain("Date is incorrect.", screen);
 
-            screen = Run("tap 9");
+            screen = Run("tap Save");
             Assert.Contains("Your signup completed.", screen);
             Assert.Contains("=== FirstTimeChangePassword", Run("tap OK"));
             var carol = User("carol");

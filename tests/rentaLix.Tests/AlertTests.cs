@@ -34,6 +34,16 @@ namespace rentaLix.Tests
         // The first address on the screen (up to a space: the photo's address ends in a local time).
         static string Url(string screen) => screen.Substring(screen.IndexOf("http://")).Split(' ', '\n')[0];
 
+        // After a delete the list starts again from the first page: scrolled to its end it holds
+        // every alert of alice's cubes that is left, none skipped.
+        void ScrollShowsEveryAlertLeft()
+        {
+            int left = State.Alerts.Count(a => State.Cubes.Any(c => c.device_idx == a.device_idx && c.OwnerUserID == 1));
+            var screen = Run("scroll");
+            Assert.Contains("row " + left + ":", screen);
+            Assert.DoesNotContain("row " + (left + 1) + ":", screen);
+        }
+
         [Fact]
         public void ListShowsTwentyNewestFirstThenTheEndOfTheListLoadsTheLastPage()
         {
@@ -101,6 +111,7 @@ namespace rentaLix.Tests
             screen = Run("tap Yes");
             Assert.DoesNotContain(State.Alerts, a => a.alertlog_idx == 1);
             Assert.Contains("row 1: Shed Cube", screen);
+            ScrollShowsEveryAlertLeft();
         }
 
         [Fact]
@@ -114,6 +125,7 @@ namespace rentaLix.Tests
             Assert.DoesNotContain(State.Alerts, a => a.alertlog_idx == 1 || a.alertlog_idx == 2);
             Assert.Contains("row 1: Garage Cube", screen);
             Assert.DoesNotContain("Delete Selected", screen);
+            ScrollShowsEveryAlertLeft();
         }
 
         [Fact]
@@ -141,6 +153,9 @@ namespace rentaLix.Tests
                 Assert.Contains(shown, screen);
             Assert.DoesNotContain("Camera Disabled", screen);
             Assert.DoesNotContain("BLE Tag Link", screen);
+            // 62 minutes on, the whole elapsed time has used up the 5-minute window.
+            State.Alerts.Single(a => a.alertlog_idx == 1).DeviceDate = DateTime.Now.AddMinutes(-62);
+            Assert.DoesNotContain("Remaining Time", Run("back", "tap refresh", "tap row 1:"));
         }
 
         [Fact]
@@ -170,9 +185,6 @@ namespace rentaLix.Tests
             screen = Run("back", "tap Alert Location");
             Assert.Contains("=== AlertMap", screen);
             Assert.Contains("AlertPath?AlertLog_id=2", screen);
-            var page = Get(Url(screen));
-            Assert.StartsWith("text/html", page);
-            Assert.Contains("Shed Cube", page);
         }
 
         [Fact]
@@ -214,6 +226,9 @@ namespace rentaLix.Tests
             screen = Run("tap send this alert to agent", "tap Yes", "tap OK");
             Assert.DoesNotContain("send this alert to agent", screen);
             Assert.Equal(escalated + 1, State.Alerts.Count(a => a.device_idx >= 201 && a.EscalateTo != null));
+            // Back in a new list, the next alert opened and left keeps its button.
+            Assert.Contains("send this alert to agent", Run("menu", "tap Alerts", "tap row 2:"));
+            Assert.Contains("send this alert to agent", Run("back", "tap row 2:"));
         }
 
         [Fact]

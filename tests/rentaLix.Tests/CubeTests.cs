@@ -124,6 +124,7 @@ namespace rentaLix.Tests
             Assert.Contains("=== ZXingScannerPage", Run("tap 6", "tap Scan"));
             var screen = Run("scan AA:BB:CC:00:03:05");
             Assert.Contains("=== popup AddTagNamePopUp", screen);
+            Assert.Contains("Name (max 200 chars) * is mandatory", Run("tap Save"));
             screen = Run("type TagName Kennel", "tap Save");
             Assert.Contains("Tags successfully linked", screen);
             Assert.Equal(("Kennel", 1, 101), (Tag(305).FriendlyName, Tag(305).OwnerUserID, Tag(305).DeviceID));

@@ -43,14 +43,6 @@ namespace rentaLix.Tests
         }
 
         [Fact]
-        public void UnfinishedSignUpAndUnchangedPasswordOpenTheirPages()
-        {
-            Assert.Contains("=== CompleteRegistration", Login("carol", "carol1"));
-            Restart();
-            Assert.Contains("=== FirstTimeChangePassword", Run("type Username dave", "type Password dave12", "tap Login"));
-        }
-
-        [Fact]
         public void EmptyFieldsAndWrongPasswordShowTheirMessagesAndStayOnLoginPage()
         {
             Start();

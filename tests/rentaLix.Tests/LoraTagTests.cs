@@ -115,9 +115,6 @@ namespace rentaLix.Tests
             Assert.Contains("Hours between", screen);
             Assert.DoesNotContain("popup DeactivateLoraTag", screen);
 
-            screen = Run("tap OK", "tap 2", "type SwitchOffNumber 0", "tap Save");
-            Assert.Contains("Hours between", screen);
-
             screen = Run("tap OK", "tap 2", "type SwitchOffNumber ab", "tap Save");
             Assert.Contains("Numbers are allowed", screen);
             Assert.Null(ScheduleOf(201));

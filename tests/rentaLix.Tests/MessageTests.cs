@@ -89,6 +89,10 @@ namespace rentaLix.Tests
             screen = Run("tap 3", "tap Yes");
             Assert.DoesNotContain(State.Mails, m => m.MailID == inbox[0].MailID);
             Assert.Contains("row 1: " + inbox[1].Title + " ", screen);
+            // The list is loaded again from the first page, so the next page still comes in whole.
+            screen = Run("scroll");
+            Assert.Equal(Math.Min(inbox.Count - 1, 20), Rows(screen));
+            Assert.Contains("row 11: " + inbox[11].Title + " ", screen);
 
             var sent = Box("alice", 1);
             screen = Run("tap Inbox", "tap Sent", "tap row 1", "tap 2", "tap Yes");

@@ -52,6 +52,8 @@ namespace rentaLix.Tests
             Assert.Contains("=== AlertDetailPage", screen);
             Assert.Contains("(SN1001) Garden Cube", screen);
             Assert.Contains("Movement (PIR)", screen);
+            // The notification was read: a later login opens Home.
+            Assert.Contains("=== HomePage", Run("menu", "tap Logout", "type Username bob", "type Password bob123", "tap Login"));
         }
     }
 }

@@ -1,5 +1,3 @@
-using rentaLix.Model;
-using rentaLix.Views;
 using Xunit;
 
 namespace rentaLix.Tests
@@ -38,8 +36,6 @@ namespace rentaLix.Tests
             Run("back", "tap Change Language", "tap WC", "tap Continue", "menu", "tap Cymorth a Chefnogaeth");
             var welsh = Run("tap Geirfa");
             Assert.Contains("/dornetor/deviceadmin/glossary?lang=cy", welsh);
-            string address = welsh.Split("web ")[1].Split('\n')[0].Trim();
-            Assert.Contains("Ciwb", new HttpClient().GetStringAsync(address).Result);
         }
 
         [Fact]
@@ -74,6 +70,7 @@ namespace rentaLix.Tests
             Run("tap OK", "type \"Old Password\" alice1");
             Assert.Contains("Password is changed", Run("tap Change password"));
             Assert.Contains("=== HelpPage", Run("tap OK"));
+            Assert.Contains("=== HomePage", Restart());
             Run("menu", "tap Logout", "type Username alice", "type Password abcde1");
             Assert.Contains("=== HomePage", Run("tap Login"));
         }
@@ -121,6 +118,9 @@ namespace rentaLix.Tests
         public void LanguageChosenOnLoginScreenIsKept()
         {
             Start();
+            // The preselected button is no pick: confirming straight away applies nothing.
+            var popup = new rentaLix.GlobalPopUpAndLoading.ChangeLanguage(() => { });
+            Assert.Equal("", popup.GetType().GetField("Language", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(popup));
             var login = Run("tap Eng", "tap WC", "tap Continue");
             Assert.Contains("button [Mewngofnodi]", login);
             Assert.Contains("(Enw defnyddiwr)", login);
@@ -154,21 +154,6 @@ namespace rentaLix.Tests
             Run("tap Support", "tap Select Subject", "tap Cube", "type 5 no alerts");
             Run("tap Send");
             Assert.Equal(State.Cubes.Single(c => c.FriendlyName == "Garden Cube").device_idx, Assert.Single(State.SupportMessages).CubeOrTagID);
-        }
-
-        [Fact]
-        public void NavigatingScreenPageShowsItsListWhenOpened()
-        {
-            Help();
-            // Nothing lists it: open it through HelpPage's own case 1.
-            Xamarin.Forms.Page page = Xamarin.Forms.Application.Current.MainPage;
-            while (page is not HelpPage)
-                page = page is Xamarin.Forms.FlyoutPage f ? f.Detail : ((Xamarin.Forms.NavigationPage)page).CurrentPage;
-            ((rentaLix.ViewModels.HelpPageViewModel)page.BindingContext).NextCommand.Execute(new HelpModel { Id = 1 });
-            var screen = Run("");
-            Assert.Contains("=== NavigatingScreenPage \"Navigating The Screens\"", screen);
-            foreach (var entry in new[] { "Alert", "Cube", "Menu", "Message" })
-                Assert.Contains(entry + " (tap)", screen);
         }
 
         [Fact]

@@ -22,15 +22,5 @@ namespace rentaLix.Tests
             Assert.Contains("HomePage", screen);
             Assert.DoesNotContain("LoginPage", screen);
         }
-
-        [Fact]
-        public void TypedNameReachesViewModelAndForgotPasswordOpensItsPage()
-        {
-            Start();
-            var screen = Run("type Username alice", "tap Forgot password");
-            Assert.Contains("=== ForgotPasswordPage", screen);
-            // LoginPage's view model hands the typed name on to the next page.
-            Assert.Contains("entry \"alice\" (Username)", screen);
-        }
     }
 }

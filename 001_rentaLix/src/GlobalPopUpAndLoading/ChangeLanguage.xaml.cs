@@ -28,10 +28,12 @@ namespace rentaLix.GlobalPopUpAndLoading
             {
                 WC.IsChecked = true;
             }
+            // The preselection above runs the CheckedChanged handler; the user has picked nothing yet.
+            Language = string.Empty;
         }
         /// <summary>
-        /// Set by the radio button checked last, the preselected one at first, so confirming
-        /// straight away applies the current language again.
+        /// Stays empty until a radio button is clicked, so confirming straight away matches neither
+        /// branch below: nothing is applied, but the popup still closes and the callback runs.
         /// </summary>
         string Language = string.Empty;
        

@@ -534,18 +534,17 @@ namespace rentaLix.ViewModels
         }
         public void Countdownstart()
         {
-            // The countdown takes the device date as the start of the wake window. Only the
-            // Minutes component of the elapsed time is subtracted, in whole minutes; hours, days
-            // and seconds are dropped. For example, WakeTime 3 gives 180 seconds, and an elapsed
-            // time of 1 h 2 min 40 s removes 120, leaving 60.
+            // The countdown takes the device date as the start of the wake window. The elapsed
+            // time is subtracted in whole minutes; the seconds are dropped. For example, WakeTime 3
+            // gives 180 seconds, and an elapsed time of 2 min 40 s removes 120, leaving 60.
             DateTime NODate = Convert.ToDateTime(AlertDetailsModel?.DeviceDate);
 
             int? CountDownTime = AlertDetailsModel?.WakeTime * 60;
             TimeSpan span = (DateTime.Now - NODate);
 
             // A null WakeTime converts to 0, so the counter is 0 minus the elapsed minutes in
-            // seconds. It only passes the range check when that minutes component is 0.
-            var NewCounter = (Convert.ToInt32(CountDownTime)) - (Convert.ToInt32(span.Minutes * 60));
+            // seconds. It only passes the range check within the first minute.
+            var NewCounter = (Convert.ToInt32(CountDownTime)) - (Convert.ToInt32(Math.Floor(span.TotalMinutes) * 60));
             // The counter must lie between 0 and the full window. Otherwise the countdown row
             // stays hidden and no timer is started.
             if (NewCounter >= 0 && Convert.ToInt32(CountDownTime) >= NewCounter)

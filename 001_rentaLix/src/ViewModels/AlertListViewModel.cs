@@ -270,12 +270,10 @@ namespace rentaLix.ViewModels
                               if (res.ErrorCode == 0)
                               {
                                   IsDelete = false;
-                                  foreach (var item in list)
-                                  {
-                                      // Removes by id lookup, so an id no longer in the list gives
-                                      // FirstOrDefault null and Remove simply returns false.
-                                      AlertList.Remove(AlertList.Where(f => f.alertlog_idx == item).FirstOrDefault());
-                                  }
+                                  PageIndex = 0;
+                                  TotalCount = 19;
+                                  AlertList.Clear();
+                                  await GetList();
                               }
                               else
                               {
@@ -339,15 +337,17 @@ namespace rentaLix.ViewModels
         }
         /// <summary>
         /// When returning with the notify-agent flag set for role 31, stamps today's date on the
-        /// alert last opened and clears the flag so it applies only once.
+        /// alert last opened when the list holds it, and clears the flag so it applies only once.
         /// </summary>
         public override void OnNavigatedTo(INavigationParameters parameters)
         {
             if (Preferences.Get("IsNotifiyAgent", default(bool)) && Preferences.Get("RoleID", default(int)) == 31)
             {
-                // Expects AlertIdx to still be in AlertList; if it was removed or the list
-                // reloaded without it, FirstOrDefault returns null.
-                AlertList.Where(a => a.alertlog_idx == AlertIdx).FirstOrDefault().EscalateByTime = DateTime.Today;
+                // AlertIdx may no longer be in AlertList (removed, or the list reloaded without
+                // it yet); then nothing is stamped, and the flag is cleared all the same.
+                var alert = AlertList.Where(a => a.alertlog_idx == AlertIdx).FirstOrDefault();
+                if (alert != null)
+                    alert.EscalateByTime = DateTime.Today;
 
                 Preferences.Set("IsNotifiyAgent", false);
             }
@@ -379,8 +379,11 @@ namespace rentaLix.ViewModels
                                }
                                else
                                {
-                                   // Removes the local item only after the server reports success.
-                                   AlertList.Remove(x);
+                                   // Reloads from the first page only after the server reports success.
+                                   PageIndex = 0;
+                                   TotalCount = 19;
+                                   AlertList.Clear();
+                                   await GetList();
                                }
                            }
                        ));

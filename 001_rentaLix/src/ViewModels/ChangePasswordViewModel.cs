@@ -466,6 +466,7 @@ namespace rentaLix.ViewModels
             IsBusy = false;
             if (webServiceResult.ErrorCode == 0)
             {
+                Preferences.Set("Password", NewPassword);
                 // On success the screen goes back only when the popup's callback runs, not right
                 // after the popup is shown.
                 await PopupNavigation.Instance.PushAsync(new GlobalPopUpAndLoading.AlertPop_Up(AppResources.Success, AppResources.PasswordChanged, async delegate ()

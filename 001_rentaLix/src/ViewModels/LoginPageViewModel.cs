@@ -298,7 +298,9 @@ namespace rentaLix.ViewModels
 
         public async void NavigationPage()
         {
-            if (string.IsNullOrEmpty((NotificationClass.Id)))
+            var id = NotificationClass.Id;
+            NotificationClass.Id = null;
+            if (string.IsNullOrEmpty((id)))
                 await _navigationService.NavigateAsync("/DashBoardPage/NavigationPage/HomePage");
             else
             {
@@ -308,7 +310,7 @@ namespace rentaLix.ViewModels
                 }
                 else
                 {
-                    var Resulttask = GetAlertDetail(NotificationClass.Id);
+                    var Resulttask = GetAlertDetail(id);
                     var result = await Resulttask;
                     NavigationParameters navparameters = new NavigationParameters()
                     {

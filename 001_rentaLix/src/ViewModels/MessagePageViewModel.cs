@@ -220,7 +220,9 @@ namespace rentaLix.ViewModels
                             }
                             else
                             {
-                                MessageList.Remove(x);
+                                PageIndex = 0;
+                                Count = 9;
+                                LoadData(CurrentType == AppResources.Inbox ? 0 : 1);
                                 IsBusy = false;
                             }
                         }), true);

@@ -177,8 +177,9 @@ namespace rentaLix.ViewModels
 
         public async void NavigationPage()
         {
-      
-            if (!string.IsNullOrEmpty(NotificationClass.Id))
+            var id = NotificationClass.Id;
+            NotificationClass.Id = null;
+            if (!string.IsNullOrEmpty(id))
             {
                 if (NotificationClass.IsMessage)
                 {
@@ -186,7 +187,7 @@ namespace rentaLix.ViewModels
                 }
                 else
                 {
-                    var aleertModel = await GetAlertDetail(NotificationClass.Id);
+                    var aleertModel = await GetAlertDetail(id);
                     NavigationParameters parameters = new NavigationParameters { { "Sender", aleertModel } };
                     await _navigationService.NavigateAsync("/DashBoardPage/NavigationPage/AlertListPage/AlertDetailPage", parameters);
 

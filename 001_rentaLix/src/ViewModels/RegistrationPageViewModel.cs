@@ -126,7 +126,7 @@ namespace rentaLix.ViewModels
                     else
                     {
                         IsConfirmEmail = true;
-
+                        ConfirmEmailMessage = AppResources.EmailandConfirmEmaildonotmatch;
                     }
                 }
                 return _Email;

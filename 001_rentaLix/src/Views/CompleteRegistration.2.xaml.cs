@@ -1,3 +1,4 @@
+using rentaLix.AppResource;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -7,28 +8,28 @@ namespace rentaLix.Views
     {
         private void BuildLayout()
         {
-            var fullNameEntry = new EntryWithoutUnderLine();
+            var fullNameEntry = new EntryWithoutUnderLine { Placeholder = AppResources.FullName };
             fullNameEntry.SetBinding(Entry.TextProperty, "FullName");
             // Error labels pair a message path with its own visibility flag, and the flag names
             // differ per field (IsFullName, IsEmailErrorVisible), so each path must match the view
             // model exactly or the binding silently fails.
             var fullNameError = CreateErrorLabel("FullNameMessage", "IsFullName");
 
-            var emailEntry = new EntryWithoutUnderLine { Keyboard = Keyboard.Email };
+            var emailEntry = new EntryWithoutUnderLine { Keyboard = Keyboard.Email, Placeholder = AppResources.Email };
             emailEntry.SetBinding(Entry.TextProperty, "Email");
             var emailError = CreateErrorLabel("EmailMessage", "IsEmailErrorVisible");
 
-            var mobileEntry = new EntryWithoutUnderLine { Keyboard = Keyboard.Telephone };
+            var mobileEntry = new EntryWithoutUnderLine { Keyboard = Keyboard.Telephone, Placeholder = AppResources.MobileNo };
             mobileEntry.SetBinding(Entry.TextProperty, "Mobile");
             var mobileRow = new StackLayout { Children = { mobileEntry } };
             // The mobile row is hidden unless IsPhone is true; the entry stays bound to Mobile
             // while hidden.
             mobileRow.SetBinding(VisualElement.IsVisibleProperty, "IsPhone");
 
-            var addressEntry = new EntryWithoutUnderLine();
+            var addressEntry = new EntryWithoutUnderLine { Placeholder = AppResources.Address1 };
             addressEntry.SetBinding(Entry.TextProperty, "Address");
 
-            var postalCodeEntry = new EntryWithoutUnderLine();
+            var postalCodeEntry = new EntryWithoutUnderLine { Placeholder = AppResources.PostCode };
             postalCodeEntry.SetBinding(Entry.TextProperty, "PostalCode");
             var postalCodeError = CreateErrorLabel("PostalCodeMessage", "IsPostalCodeErrorVisible");
 
@@ -36,7 +37,7 @@ namespace rentaLix.Views
             // on the text or elsewhere in the row opens the country selection.
             var countryRowTap = new TapGestureRecognizer();
             countryRowTap.SetBinding(TapGestureRecognizer.CommandProperty, "CountryCommand");
-            CountryEntry = new EntryWithoutUnderLine();
+            CountryEntry = new EntryWithoutUnderLine { Placeholder = AppResources.Country };
             CountryEntry.SetBinding(Entry.TextProperty, "Country");
             var countryEntryTap = new TapGestureRecognizer();
             countryEntryTap.SetBinding(TapGestureRecognizer.CommandProperty, "CountryCommand");
@@ -45,13 +46,13 @@ namespace rentaLix.Views
             countryRow.GestureRecognizers.Add(countryRowTap);
             var countryError = CreateErrorLabel("CountryMessage", "IsCountry");
 
-            birthdate = new EntryWithoutUnderLine();
+            birthdate = new EntryWithoutUnderLine { Placeholder = AppResources.DOB };
             birthdate.SetBinding(Entry.TextProperty, "DOB");
             var birthdateError = CreateErrorLabel("DOBMessage", "IsDOB");
 
-            var saveButton = new Button();
+            var saveButton = new Button { Text = AppResources.Save };
             saveButton.SetBinding(Button.CommandProperty, "SaveCommand");
-            var cancelButton = new Button();
+            var cancelButton = new Button { Text = AppResources.Cancel };
             cancelButton.SetBinding(Button.CommandProperty, "CancelCommand");
 
             // Child order sets the on-screen order: each error label sits directly under its

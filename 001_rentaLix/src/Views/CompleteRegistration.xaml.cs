@@ -36,6 +36,7 @@ namespace rentaLix.Views
         {
             try
             {
+                viewModel = viewModel ?? BindingContext as CompleteRegistrationViewModel;
                 string text = birthdate.Text;
                 if (!string.IsNullOrEmpty(text?.Trim()))
                 {

@@ -198,17 +198,12 @@ public static class Api
         });
         Get("api/devicenew/IsDeviceInStock", false, c =>
         {
-            if (Stock(s, c.Q("serial_no"), c.Q("model_no"), null) == null) throw new Refusal(1, "No device in stock has this serial number and product code.");
+            if (Stock(s, c.Q("serial_no"), c.Q("model_no")) == null) throw new Refusal(1, "No device in stock has this serial number and product code.");
             return true;
-        });
-        Get("api/devicenew/GetUserDetailsByAccessCode", false, c =>
-        {
-            var d = Stock(s, null, null, c.Q("AccessCode")) ?? throw new Refusal(1, "This access code is not known.");
-            return new { d.model_no, d.serial_no, d.AccessCode };
         });
         Post("api/Account/dorneTorSignUpFromApp", false, c =>
         {
-            var d = Stock(s, c.B("serial_no"), c.B("model_no"), c.B("AccessCode")) ?? throw new Refusal(1, "No device in stock has this serial number and product code.");
+            var d = Stock(s, c.B("serial_no"), c.B("model_no")) ?? throw new Refusal(1, "No device in stock has this serial number and product code.");
             string fullName = Required(c.B("FullName"), "full name"), email = Email(s, c.B("Email"), null);
             string first = new string(fullName.Split(' ')[0].ToLowerInvariant().Where(char.IsLetter).Take(8).ToArray());
             if (first == "") first = "user";
@@ -325,7 +320,6 @@ public static class Api
         {
             var cube = c.MyCube(c.BInt("DeviceID"));
             var ids = (c.Body?["objTags"] as JsonArray ?? new JsonArray()).Select(t => (int?)t?["ID"] ?? 0).ToList();
-            if (ids.Count == 0) throw new Refusal(2, "No tag was chosen.");
             var tags = ids.Select(id => s.BleTags.FirstOrDefault(t => t.ID == id && t.OwnerUserID == c.User.User_Idx)
                 ?? throw new Refusal(2, $"Tag {id} is not on this account.")).ToList();
             var echo = new { objTags = tags.Select(t => new { t.ID, t.FriendlyName, t.SlaveType, IsSelected = true }).ToList(), DeviceID = cube.device_idx };
@@ -334,6 +328,8 @@ public static class Api
                 tags.ForEach(t => t.PendingDeviceID = cube.device_idx);
                 throw new Refusal(1, "The link is waiting for approval.", echo);
             }
+            // The list is the cube's links: a tag of this cube that was not sent (unticked) is unlinked.
+            foreach (var t in s.BleTags.Where(t => t.DeviceID == cube.device_idx && !tags.Contains(t))) t.DeviceID = 0;
             tags.ForEach(t => { t.DeviceID = cube.device_idx; t.PendingDeviceID = 0; });
             cube.BleActive = true;
             return echo;
@@ -408,7 +404,6 @@ public static class Api
                 CultureInfo.InvariantCulture, DateTimeStyles.None, out var d) ? d : State.Now;
             return "The alert was sent to the agent.";
         });
-        Get("api/Device/GetGPSLocations", true, c => GpsPath(s, c.MyAlert(c.QInt("Alertlog_id"))));
 
         // ---- 3.5 Messages and support ----
         Get("api/devicenew/GetDeviceMessages", true, c =>
@@ -514,7 +509,7 @@ public static class Api
             {
                 var a = s.Alerts.FirstOrDefault(x => x.alertlog_idx.ToString() == http.Request.Query["AlertLog_id"].ToString());
                 if (a == null) return Html("Alert path", "<p>There is no such alert.</p>", 404);
-                var rows = string.Concat(GpsPath(s, a).Select(p => $"<tr><td>{E(p.strdevice_datetime)}</td><td>{p.lat}</td><td>{p.lng}</td><td>{E(p.LocationSrc)}</td></tr>"));
+                var rows = string.Concat(GpsPath(s, a).Select(p => $"<tr><td>{E(State.Date(p.DeviceDate))}</td><td>{p.lat}</td><td>{p.lang}</td><td>{E(p.lSource)}</td></tr>"));
                 return Html("Alert path", $"<h1>{E(DeviceName(s, a.device_idx))}</h1><p>{E(a.AlertType)} at {E(State.Date(a.DeviceDate))}</p>" +
                     (rows == "" ? "<p>No GPS positions for this alert.</p>" : $"<table><tr><th>Time</th><th>Latitude</th><th>Longitude</th><th>Source</th></tr>{rows}</table>"));
             }
@@ -567,8 +562,8 @@ public static class Api
     static User UserNamed(State s, string name) =>
         s.Users.FirstOrDefault(u => Same(u.UserName, name)) ?? throw new Refusal(1, "There is no account with this user name.");
 
-    static StockDevice Stock(State s, string serial, string model, string accessCode) =>
-        s.StockDevices.FirstOrDefault(d => !string.IsNullOrWhiteSpace(accessCode) ? Same(d.AccessCode, accessCode) : Same(d.serial_no, serial) && Same(d.model_no, model));
+    static StockDevice Stock(State s, string serial, string model) =>
+        s.StockDevices.FirstOrDefault(d => Same(d.serial_no, serial) && Same(d.model_no, model));
 
     static IEnumerable<T> Page<T>(IEnumerable<T> items, int index, int size) =>
         size <= 0 ? items : items.Skip(Math.Max(index, 0) * size).Take(size);
@@ -636,14 +631,9 @@ public static class Api
     }
 
     /// <summary>The GPS positions of the alert's device up to this alert, oldest first.</summary>
-    static List<GpsPoint> GpsPath(State s, Alert alert) => s.Alerts
+    static List<Alert> GpsPath(State s, Alert alert) => s.Alerts
         .Where(a => a.device_idx == alert.device_idx && a.DeviceDate <= alert.DeviceDate && (a.lat ?? 0) != 0 && (a.lang ?? 0) != 0)
-        .OrderBy(a => a.DeviceDate).TakeLast(10)
-        .Select(a => new GpsPoint(DeviceName(s, a.device_idx), a.alertlog_idx, a.device_idx, a.lat.Value, a.lang.Value, a.geo_coords,
-            State.Date(a.DeviceDate), State.Date(a.DeviceDate), a.lSource, a.lSource == "GPS" ? 10 : 500, a.AlertType)).ToList();
-
-    public record GpsPoint(string FriendlyName, int alertlog_idx, int device_idx, decimal lat, decimal lng, string geo_coords,
-        string strdevice_datetime, string strsystem_datetime, string LocationSrc, decimal? Radius, string Title);
+        .OrderBy(a => a.DeviceDate).TakeLast(10).ToList();
 
     static IEnumerable<User> Recipients(State s, User me) =>
         s.Users.Where(u => u != me && u.IsSignUpCompleted).OrderBy(u => u.FullName);

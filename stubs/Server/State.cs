@@ -51,7 +51,7 @@ public class User
 
 public class Country { public string Text { get; set; } public string Value { get; set; } }
 
-public class StockDevice { public string serial_no { get; set; } public string model_no { get; set; } public string AccessCode { get; set; } }
+public class StockDevice { public string serial_no { get; set; } public string model_no { get; set; } }
 
 public class Cube
 {
@@ -228,7 +228,6 @@ public class State
         foreach (var a in state.Alerts) { a.DeviceDate += shift; a.EscalateByTime += shift; }
         foreach (var c in state.Cubes) { c.init_date += shift; c.LastUpdated += shift; c.SimExpireDate += shift; c.cfg_changed += shift; }
         foreach (var m in state.Mails) m.SendDate += shift;
-        foreach (var d in state.Drafts) d.SendDate += shift;
         foreach (var s in state.Sessions) s.LastLogin += shift;
         foreach (var s in state.Schedules) s.Started = now.AddMinutes(-s.MinutesAgo);
         foreach (var s in state.Sessions.Where(s => s.Active && !string.IsNullOrEmpty(s.Token))) state.Tokens[s.Token] = s.UserID;

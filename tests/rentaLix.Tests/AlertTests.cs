@@ -43,12 +43,12 @@ namespace rentaLix.Tests
             Assert.Contains("| Shock |", screen.Split('\n').First(l => l.Contains("row 2:")));
             Assert.Contains("row 20:", screen);
             Assert.DoesNotContain("row 21:", screen);
-            // Scrolled to the end of the list: the next page (the last 6 of 26) comes in.
+            // Scrolled to the end of the list: the next page (the last 3 of 23) comes in.
             screen = Run("scroll");
-            Assert.Contains("row 26:", screen);
+            Assert.Contains("row 23:", screen);
             // The last page is short: scrolling to its end asks for nothing more.
             screen = Run("scroll");
-            Assert.DoesNotContain("row 27:", screen);
+            Assert.DoesNotContain("row 24:", screen);
         }
 
         [Fact]

@@ -97,6 +97,11 @@ namespace rentaLix.Tests
             Assert.Contains("row 2: Bike tag (Tag) (tap)\n  5.    checkbox [ ]", screen);
             Assert.Contains("Tags successfully linked", Run("tap 5", "tap Continue"));
             Assert.Equal(101, Tag(302).DeviceID);
+            // Unticking a linked tag unlinks it; the other ticked ones stay.
+            screen = Run("tap OK", "tap 6");
+            Assert.Contains("row 2: Bike tag (Tag) (tap)\n  5.    checkbox [x]", screen);
+            Run("tap 3", "tap Continue");
+            Assert.Equal((0, 101, 101), (Tag(301).DeviceID, Tag(302).DeviceID, Tag(303).DeviceID));
         }
 
         [Fact]

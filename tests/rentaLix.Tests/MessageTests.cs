@@ -48,16 +48,16 @@ namespace rentaLix.Tests
         public void ScrollingToTheEndLoadsTheNextPageUntilTheLastOne()
         {
             var inbox = Box("alice", 0);
-            Assert.Equal(20, inbox.Count);
+            Assert.Equal(12, inbox.Count);
             Inbox();
             var screen = Run("scroll");
-            Assert.Equal(20, Rows(screen));
+            Assert.Equal(12, Rows(screen));
             Assert.Contains("row 11: " + inbox[10].Title + " ", screen);
-            Assert.Contains("row 20: " + inbox[19].Title + " ", screen);
-            // The next drag asks for a third page, which is empty: the list stays as it is.
-            screen = Run("scroll", "scroll");
-            Assert.Equal(20, Rows(screen));
-            Assert.Equal(2, MessagePageViewModel.Current.PageIndex);
+            Assert.Contains("row 12: " + inbox[11].Title + " ", screen);
+            // The second page is short: the next drag asks for nothing more.
+            screen = Run("scroll");
+            Assert.Equal(12, Rows(screen));
+            Assert.Equal(1, MessagePageViewModel.Current.PageIndex);
         }
 
         [Fact]
@@ -66,7 +66,7 @@ namespace rentaLix.Tests
             var mail = Box("alice", 0)[0];
             Assert.False(mail.IsRead);
             Login("alice", "alice1");
-            Assert.Contains("Message | 8", Run("menu"));
+            Assert.Contains("Message | 3", Run("menu"));
             var screen = Run("tap Message", "tap row 1");
             Assert.Contains("=== MessageDetailPage", screen);
             Assert.Contains("Title : " + mail.Title, screen);
@@ -74,7 +74,7 @@ namespace rentaLix.Tests
             Assert.Contains("From : Bob Price", screen);
             Assert.Contains("Send Date : " + mail.SendDate.ToString("dd-MMM-yyyy", System.Globalization.CultureInfo.InvariantCulture), screen);
             Assert.True(mail.IsRead);
-            Assert.Contains("Message | 7", Run("back", "menu"));
+            Assert.Contains("Message | 2", Run("back", "menu"));
         }
 
         [Fact]

@@ -319,7 +319,8 @@ public static class Api
         Post("api/Device/AddTagsToCubefromApp", true, c =>
         {
             var cube = c.MyCube(c.BInt("DeviceID"));
-            var ids = (c.Body?["objTags"] as JsonArray ?? new JsonArray()).Select(t => (int?)t?["ID"] ?? 0).ToList();
+            var sent = c.Body?["objTags"] as JsonArray ?? new JsonArray();
+            var ids = sent.Select(t => (int?)t?["ID"] ?? 0).ToList();
             var tags = ids.Select(id => s.BleTags.FirstOrDefault(t => t.ID == id && t.OwnerUserID == c.User.User_Idx)
                 ?? throw new Refusal(2, $"Tag {id} is not on this account.")).ToList();
             var echo = new { objTags = tags.Select(t => new { t.ID, t.FriendlyName, t.SlaveType, IsSelected = true }).ToList(), DeviceID = cube.device_idx };
@@ -328,8 +329,10 @@ public static class Api
                 tags.ForEach(t => t.PendingDeviceID = cube.device_idx);
                 throw new Refusal(1, "The link is waiting for approval.", echo);
             }
-            // The list is the cube's links: a tag of this cube that was not sent (unticked) is unlinked.
-            foreach (var t in s.BleTags.Where(t => t.DeviceID == cube.device_idx && !tags.Contains(t))) t.DeviceID = 0;
+            // The popup's ticked list is the cube's links: a tag of this cube that was not sent (unticked) is
+            // unlinked. The scanner sends its one tag unticked: it is added to the links.
+            if (sent.All(t => (bool?)t?["IsSelected"] == true))
+                foreach (var t in s.BleTags.Where(t => t.DeviceID == cube.device_idx && !tags.Contains(t))) t.DeviceID = 0;
             tags.ForEach(t => { t.DeviceID = cube.device_idx; t.PendingDeviceID = 0; });
             cube.BleActive = true;
             return echo;

@@ -137,7 +137,7 @@ namespace rentaLix.Tests
             screen = Run("tap OK", "tap OK", "tap 6", "tap Scan", "scan AA:BB:CC:00:03:04");
             Assert.Contains("Tags successfully linked", screen);
             Assert.DoesNotContain("AddTagNamePopUp", screen);
-            Assert.Equal(101, Tag(304).DeviceID);
+            Assert.Equal((101, 101), (Tag(304).DeviceID, Tag(305).DeviceID));
 
             screen = Run("tap OK", "tap 6", "tap Scan", "tap Cancel");
             Assert.StartsWith("=== CubesListPage", screen);

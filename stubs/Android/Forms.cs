@@ -168,7 +168,6 @@ namespace Xamarin.Forms.Platform.Android
             return response.IsSuccessStatusCode ? await response.Content.ReadAsStreamAsync() : null;
         }
 
-        // No image cache: nothing on the stand-in phone draws images.
         public IIsolatedStorageFile GetUserStoreForApplication() => new AppStore();
 
         public void OpenUriAction(Uri uri) => Console.WriteLine($"[phone] open {uri}");
@@ -179,7 +178,6 @@ namespace Xamarin.Forms.Platform.Android
         public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest(Size.Zero);
     }
 
-    // Animation frames, every 16 ms on the UI thread while an animation runs.
     // The app's own storage (Forms keeps its image cache there): a folder in the phone's data folder.
     sealed class AppStore : IIsolatedStorageFile
     {
@@ -192,6 +190,7 @@ namespace Xamarin.Forms.Platform.Android
         public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) => Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
     }
 
+    // Animation frames, every 16 ms on the UI thread while an animation runs.
     sealed class LooperTicker : Ticker
     {
         static readonly TimeSpan Frame = TimeSpan.FromMilliseconds(16);

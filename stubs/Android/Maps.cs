@@ -32,10 +32,9 @@ namespace Xamarin
 {
     public static class FormsGoogleMaps
     {
-        // The factory that turns the pins' icons into native markers.
-        internal static IBitmapDescriptorFactory BitmapDescriptorFactory { get; private set; } = DefaultBitmapDescriptorFactory.Instance;
-
-        public static void Init(global::Android.Content.Context context, global::Android.OS.Bundle bundle, IBitmapDescriptorFactory bitmapDescriptorFactory) =>
-            BitmapDescriptorFactory = bitmapDescriptorFactory ?? DefaultBitmapDescriptorFactory.Instance;
+        // No native map is made, so the factory that would turn the pins' icons into markers is not kept.
+        public static void Init(global::Android.Content.Context context, global::Android.OS.Bundle bundle, IBitmapDescriptorFactory bitmapDescriptorFactory)
+        {
+        }
     }
 }

@@ -232,11 +232,12 @@ namespace StandInPhone
 
         static bool Same(string a, string b) => string.Equals(a?.Trim(), b, StringComparison.OrdinalIgnoreCase);
 
-        // Idle: nothing ran for a moment, no web call of the app under way, no Loading overlay while
-        // a call or delay runs, no Bluetooth scan, no timer (a
-        // Device.StartTimer, a Task.Delay) due soon after the command, and no async void method of
-        // the app still waiting on a timer (an HTTP call's timeout runs while it is under way) or on
-        // work of the thread pool (an answer read after the call), and no splash in front.
+        // Idle: nothing ran for a moment, no web call of the app under way, no Bluetooth scan, no timer
+        // (a Device.StartTimer, a Task.Delay) due soon after the command, no async void method of the
+        // app and no Loading overlay still waiting on a timer (an HTTP call's timeout runs while it is
+        // under way) or on work of the thread pool (an answer read after the call), and no splash in
+        // front. The overlay stands for a load that is neither awaited nor async void, such as the
+        // one a view model starts from its constructor.
         void WaitIdle()
         {
             var clock = Stopwatch.StartNew();
@@ -262,7 +263,7 @@ namespace StandInPhone
                 var due = MainLooper.NextDue;
                 bool timing = Timer.ActiveCount > timers;
                 bool soon = clock.Elapsed < DelayWindow && (due != null && clock.Elapsed + due.Value < DelayWindow || timing);
-                bool busy = Calls.Running || (context.Running > 0 && (timing || PoolWorking())) || CrossBluetoothLE.Current.Adapter.IsScanning || (ShowsLoading() && timing) || InSplash();
+                bool busy = Calls.Running || ((context.Running > 0 || ShowsLoading()) && (timing || PoolWorking())) || CrossBluetoothLE.Current.Adapter.IsScanning || InSplash();
                 if (!soon && !busy && clock.Elapsed - lastRan > Quiet)
                     break;
                 Thread.Sleep(10);

@@ -1,5 +1,6 @@
 // The stand-in phone's screen: what the app shows, as numbered lines of text, and the things on
 // it that can be tapped, typed into or picked (the targets of the phone's commands).
+using System.Collections.Specialized;
 using System.Globalization;
 using System.Runtime.CompilerServices;
 using System.Text;
@@ -24,7 +25,7 @@ namespace StandInPhone
 
     class Screen
     {
-        // A picker or date picker whose dialog the app opened with Focus().
+        // A date picker whose dialog the app opened with Focus().
         public static VisualElement OpenPicker;
         static readonly ConditionalWeakTable<VisualElement, object> hooked = new ConditionalWeakTable<VisualElement, object>();
         // The views made from a CollectionView's ItemTemplate, kept per item as a real list recycles them.
@@ -40,7 +41,7 @@ namespace StandInPhone
 
         public override string ToString() => text.ToString();
 
-        // Top to bottom: alert dialogs, an open picker, popups (top last in the stack), the page.
+        // Top to bottom: alert dialogs, an open date picker, popups (top last in the stack), the page.
         public static Screen Show(Xamarin.Forms.Application app, List<AlertArguments> alerts, IReadOnlyList<PopupPage> popups)
         {
             var s = new Screen();
@@ -83,7 +84,7 @@ namespace StandInPhone
             for (var p = app.MainPage.Navigation.ModalStack.LastOrDefault() ?? app.MainPage; p != null; )
             {
                 chain.Add(p);
-                p = p is FlyoutPage f ? (f.IsPresented ? f.Flyout : f.Detail) : p is NavigationPage n ? n.CurrentPage : (p as TabbedPage)?.CurrentPage;
+                p = p is FlyoutPage f ? (f.IsPresented ? f.Flyout : f.Detail) : (p as NavigationPage)?.CurrentPage;
             }
             return chain;
         }
@@ -114,8 +115,8 @@ namespace StandInPhone
 
         void Walk(Element e)
         {
-            if (e is Picker || e is DatePicker)
-                Hook((VisualElement)e);
+            if (e is DatePicker d)
+                Hook(d);
             if (e is VisualElement v && (!v.IsVisible || v.Opacity <= 0))
                 return;
             if (e.GetType().Name == "Loading")
@@ -141,9 +142,6 @@ namespace StandInPhone
                 case Button b:
                     Add("button [" + Show(b.Text) + "]", b.Text, () => b.SendClicked(), b);
                     break;
-                case ImageButton b:
-                    Add("image button [" + Source(b.Source) + "]", Source(b.Source), () => b.SendClicked(), b);
-                    break;
                 case CheckBox c:
                     Add("checkbox" + Named(c) + (c.IsChecked ? " [x] " : " [ ] ") + Show(Beside(c)), Beside(c), () => c.IsChecked = !c.IsChecked, c);
                     break;
@@ -153,10 +151,6 @@ namespace StandInPhone
                 case RadioButton r:
                     string says = string.IsNullOrEmpty(r.ContentAsString()) ? Beside(r) : r.ContentAsString();
                     Add("radio" + Named(r) + (r.IsChecked ? " (o) " : " ( ) ") + Show(says), says, () => r.IsChecked = true, r);
-                    break;
-                case Picker p:
-                    Add("picker" + Named(p) + " " + Show(p.Title) + ": " + (p.SelectedIndex >= 0 ? Show(p.Items[p.SelectedIndex]) : "-") + " [" + string.Join(" | ", p.Items.Select(Show)) + "]",
-                        p.Title, null, p, pick: item => PickItem(p, item));
                     break;
                 case DatePicker d:
                     Add("date" + Named(d) + " " + d.Date.ToString("yyyy-MM-dd"), d.StyleId, null, d,
@@ -175,7 +169,7 @@ namespace StandInPhone
                         Line("pin " + Show(pin.Label) + " at " + At(pin.Position));
                     break;
                 case WebView w:
-                    Line("web " + (w.Source is UrlWebViewSource u ? u.Url : w.Source is HtmlWebViewSource h ? "page (" + (h.Html?.Length ?? 0) + " characters of html)" : "-"));
+                    Line("web " + (w.Source is UrlWebViewSource u ? u.Url : "-"));
                     break;
                 case Image img:
                     if (!inGroup && img.Source != null)
@@ -201,15 +195,6 @@ namespace StandInPhone
                         Walk(rv.Content);
                     break;
                 default:
-                    // An expander (a header, and a content shown when expanded): tapping the header toggles it.
-                    var expanded = e.GetType().GetProperty("IsExpanded");
-                    if (expanded?.PropertyType == typeof(bool) && e.GetType().GetProperty("Header")?.GetValue(e) is View header)
-                    {
-                        Group("", header, () => expanded.SetValue(e, !(bool)expanded.GetValue(e)));
-                        if ((bool)expanded.GetValue(e) && e.GetType().GetProperty("Content")?.GetValue(e) is View content)
-                            Walk(content);
-                        break;
-                    }
                     foreach (var child in ((IElementController)e).LogicalChildren.ToList())
                         if (child is VisualElement)
                             Walk(child);
@@ -229,13 +214,13 @@ namespace StandInPhone
                     Add("link \"" + Show(span.Text) + "\" (tap)", span.Text, () => g.SendTapped(l), l);
         }
 
-        // A tappable row or frame: one line with its labels, then what else can be used in it.
+        // A tappable row or frame: one line with its labels (a list row's icons too), then what else can be used in it.
         void Group(string head, View view, Action tap, View tapView = null)
         {
-            string t = Join(view);
+            string t = Join(view, icons: head.Length > 0);
             if (t.Length == 0)
                 t = view is Image i ? "image " + Source(i.Source) : view.GetType().Name.ToLowerInvariant();
-            Add(head + Show(t) + Named(view) + (tap != null ? " (tap)" : ""), head + t, tap, view);
+            Add(head + Show(t) + Named(view) + (tap != null ? " (tap)" : ""), head + Show(t), tap, view);
             var (g, r, ind) = (inGroup, rowTap, indent);
             (inGroup, rowTap, indent) = (true, tapView, indent + "   ");
             Inside(view);
@@ -270,16 +255,15 @@ namespace StandInPhone
                 var item = items[i];
                 if (!made.TryGetValue(item, out var view))
                 {
-                    var template = iv.ItemTemplate is DataTemplateSelector sel ? sel.SelectTemplate(item, iv) : iv.ItemTemplate;
-                    view = template?.CreateContent() as View ?? new Label { Text = item.ToString() };
+                    view = iv.ItemTemplate?.CreateContent() as View ?? new Label { Text = item.ToString() };
                     view.BindingContext = item;
                     iv.AddLogicalChild(view);
                     made[item] = view;
                 }
                 if (!view.IsVisible)
                     continue;
-                if (iv is SelectableItemsView s && s.SelectionMode != SelectionMode.None)
-                    Group("row " + (i + 1) + ": ", view, () => Select(s, item));
+                if (iv is SelectableItemsView s && s.SelectionMode == SelectionMode.Single)
+                    Group("row " + (i + 1) + ": ", view, () => s.SelectedItem = item);
                 else
                 {
                     var tapView = FirstTappable(view);
@@ -305,17 +289,12 @@ namespace StandInPhone
                     if (vc.View.IsVisible)
                         Group("row " + (i + 1) + ": ", vc.View, tapView == null ? tap : Tapper(tapView), tapView);
                 }
-                else
-                {
-                    string t = cell is TextCell tc ? tc.Text + (string.IsNullOrEmpty(tc.Detail) ? "" : " | " + tc.Detail) : cell.BindingContext?.ToString();
-                    Add("row " + (i + 1) + ": " + Show(t) + " (tap)", t, tap, enabled: cell.IsEnabled);
-                }
             }
             if (lv.FooterElement is View footer)
                 Walk(footer);
         }
 
-        // The last row reached by scrolling, per items source (a new source starts at the top).
+        // The last row reached by scrolling, per items source (a new source, or one cleared, starts at the top).
         static readonly ConditionalWeakTable<object, StrongBox<int>> reached = new ConditionalWeakTable<object, StrongBox<int>>();
 
         // A drag to the end of the list: while it moves, the list reports every row that comes into
@@ -323,18 +302,23 @@ namespace StandInPhone
         public static void ScrollToEnd(ItemsView iv)
         {
             var items = iv.ItemsSource?.Cast<object>().ToList() ?? new List<object>();
-            var last = iv.ItemsSource == null ? new StrongBox<int>(-1) : reached.GetValue(iv.ItemsSource, _ => new StrongBox<int>(-1));
+            var last = iv.ItemsSource == null ? new StrongBox<int>(-1) : reached.GetValue(iv.ItemsSource, Mark);
             for (int i = last.Value + 1; i < items.Count; i++)
                 iv.SendScrolled(new ItemsViewScrolledEventArgs { VerticalDelta = 1, VerticalOffset = i, FirstVisibleItemIndex = Math.Max(0, i - 4), CenterItemIndex = Math.Max(0, i - 2), LastVisibleItemIndex = i });
             last.Value = Math.Max(last.Value, items.Count - 1);
         }
 
-        static void Select(SelectableItemsView s, object item)
+        // A source's mark, taken back to the top when the list is reset (cleared to be filled again).
+        static StrongBox<int> Mark(object source)
         {
-            if (s.SelectionMode == SelectionMode.Single)
-                s.SelectedItem = item;
-            else if (!s.SelectedItems.Remove(item))
-                s.SelectedItems.Add(item);
+            var mark = new StrongBox<int>(-1);
+            if (source is INotifyCollectionChanged changing)
+                changing.CollectionChanged += (s, e) =>
+                {
+                    if (e.Action == NotifyCollectionChangedAction.Reset)
+                        mark.Value = -1;
+                };
+            return mark;
         }
 
         static void Type(InputView i, string text)
@@ -349,23 +333,13 @@ namespace StandInPhone
             controller.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
         }
 
-        static void PickItem(Picker p, string item)
-        {
-            int index = p.Items.IndexOf(p.Items.FirstOrDefault(x => string.Equals(x, item, StringComparison.OrdinalIgnoreCase))
-                ?? p.Items.FirstOrDefault(x => x != null && x.IndexOf(item, StringComparison.OrdinalIgnoreCase) >= 0));
-            if (index < 0)
-                throw new PhoneError("no \"" + item + "\" in that picker");
-            p.SelectedIndex = index;
-            Closed(p);
-        }
-
         static void Closed(VisualElement picker)
         {
             if (OpenPicker == picker)
                 OpenPicker = null;
         }
 
-        // Focus() on a picker opens its dialog on a phone.
+        // Focus() on a date picker opens its dialog on a phone.
         static void Hook(VisualElement picker)
         {
             if (hooked.TryGetValue(picker, out _))
@@ -396,15 +370,15 @@ namespace StandInPhone
             return ((IElementController)e).LogicalChildren.Select(FirstTappable).FirstOrDefault(x => x != null);
         }
 
-        // The visible labels' text in a row or frame.
-        static string Join(Element e)
+        // The visible labels' text in a row or frame (icon-only labels only when icons is set).
+        static string Join(Element e, bool icons = false)
         {
             var texts = new List<string>();
             void Collect(Element x)
             {
                 if (x is VisualElement v && (!v.IsVisible || v.Opacity <= 0) || x is ItemsView)
                     return;
-                if (x is Label l && !string.IsNullOrWhiteSpace(LabelText(l)) && !IsIcon(LabelText(l)))
+                if (x is Label l && !string.IsNullOrWhiteSpace(LabelText(l)) && (icons || !IsIcon(LabelText(l))))
                     texts.Add(LabelText(l));
                 foreach (var child in ((IElementController)x).LogicalChildren)
                     Collect(child);

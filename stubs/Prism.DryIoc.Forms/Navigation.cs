@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Xamarin.Forms;
@@ -156,7 +155,7 @@ namespace Prism.Navigation
             if (modelType != null)
             {
                 var service = new PageNavigationService(app, views, view);
-                var model = Activator.CreateInstance(modelType, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { service }, null);
+                var model = Activator.CreateInstance(modelType, service);
                 Models.Add(view, model);
                 view.BindingContext = model;
             }

@@ -13,7 +13,6 @@ namespace Rg.Plugins.Popup.Animations
 
     public abstract class BaseAnimation
     {
-        public int DurationIn { get; set; }
         public int DurationOut { get; set; }
         public Easing EasingIn { get; set; }
         public Easing EasingOut { get; set; }

@@ -1,6 +1,5 @@
-// Stand-in for Xamarin.Essentials.Permissions: Check answers Unknown until the user has answered a
-// request for that permission; Request asks the user (PhoneState.PermissionAnswer) unless already
-// granted. Answers are remembered for this run.
+// Stand-in for Xamarin.Essentials.Permissions: Check answers Unknown until the app has requested that
+// permission; the user grants every request. Answers are remembered for this run.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -24,11 +23,8 @@ namespace Xamarin.Essentials
             public Task<PermissionStatus> RequestAsync()
             {
                 lock (answers)
-                {
-                    if (!answers.TryGetValue(GetType(), out var status) || status != PermissionStatus.Granted)
-                        answers[GetType()] = status = PhoneState.PermissionAnswer;
-                    return Task.FromResult(status);
-                }
+                    answers[GetType()] = PermissionStatus.Granted;
+                return Task.FromResult(PermissionStatus.Granted);
             }
         }
 

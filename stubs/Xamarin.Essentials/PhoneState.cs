@@ -39,9 +39,6 @@ namespace Xamarin.Essentials
         // The photo the user takes or picks at the next MediaPicker call (null: the user cancels).
         internal static string NextPhoto;
 
-        // What the user answers when the app asks for a permission.
-        internal static PermissionStatus PermissionAnswer = PermissionStatus.Granted;
-
         // Addresses handed to Launcher.OpenAsync, and share requests ("text: subject | text", "file: title | path").
         internal static List<string> Opened = new List<string>();
         internal static List<string> Shared = new List<string>();

@@ -2,12 +2,8 @@
 // deactivation, Bluetooth page) as alice (role 6) drives them. On the cubes screen Garden Cube's
 // actions are 4 (current configuration), 5 Configuration, 6 Link Tag, 7 Switch off; Garage Cube's
 // Link Tag and Switch off are 16 and 17, Barn Cube's Link Tag is 21.
-using System.Reflection;
 using System.Text.Json;
-using Rg.Plugins.Popup.Pages;
-using Rg.Plugins.Popup.Services;
-using Xamarin.Forms;
-using Xamarin.Forms.Internals;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace rentaLix.Tests
@@ -23,18 +19,10 @@ namespace rentaLix.Tests
         RentalixServer.Cube Cube(int id) => State.Cubes.Single(c => c.device_idx == id);
         RentalixServer.BleTag Tag(int id) => State.BleTags.Single(t => t.ID == id);
 
-        // The CurrentConfiguration popup's rows with their on/off icon (the screen prints the row
-        // labels, not the icon glyphs that tell on from off).
-        static string ConfigurationIcons()
-        {
-            var stack = (IReadOnlyList<PopupPage>)typeof(PopupNavigation).GetProperty("Stack", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(PopupNavigation.Instance);
-            var list = stack.Last().FindByName<ListView>("ItemList");
-            return string.Join(" ", ((ITemplatedItemsView<Cell>)list).TemplatedItems.Cast<ViewCell>().Select(c =>
-            {
-                var labels = ((Layout<View>)c.View).Children.OfType<Label>().ToList();
-                return labels[0].Text + (labels[1].Text == "\uF521" ? "+" : labels[1].Text == "\uF522" ? "-" : "?");
-            }));
-        }
+        // The CurrentConfiguration popup's rows as the screen prints them, with their on (f521) or off (f522) icon.
+        static string ConfigurationIcons(string screen) =>
+            string.Join(" ", Regex.Matches(screen.Substring(0, screen.IndexOf("=== CubesListPage")), @"row \d+: (.+) \| <icon (f52[12])>")
+                .Select(m => m.Groups[1].Value + (m.Groups[2].Value == "f521" ? "+" : "-")));
 
         static string Icons(RentalixServer.Settings s) =>
             $"Camera{S(s.chkCamera)} PIR{S(s.chkMovementSensonPIR)} Shock{S(s.chkShockSensor)} Temp{S(s.chkTemperatureRange)} GPS{S(s.chkGPS)} Forced Alert{S(s.chkForcedAlert)} " +
@@ -69,7 +57,7 @@ namespace rentaLix.Tests
             var screen = Run("tap 4");
             Assert.Contains("=== popup CurrentConfiguration", screen);
             Assert.Contains("Latest Configuration at" + RentalixServer.State.Date(Cube(101).cfg_changed), screen);
-            Assert.Equal(Icons(Cube(101).Settings), ConfigurationIcons());
+            Assert.Equal(Icons(Cube(101).Settings), ConfigurationIcons(screen));
         }
 
         [Fact]
@@ -83,9 +71,9 @@ namespace rentaLix.Tests
             Assert.Contains("Cube configuration is syncing up", Run("tap Yes"));
             var holiday = State.ConfigProfiles.Single(p => p.DeviceCustomConfig_Idx == 3).Settings;
             Assert.Equal(JsonSerializer.Serialize(holiday), JsonSerializer.Serialize(Cube(101).Settings));
-            Run("tap OK", "tap 4");
-            Assert.Equal(Icons(holiday), ConfigurationIcons());
-            Assert.NotEqual(Icons(State.ConfigProfiles.Single(p => p.DeviceCustomConfig_Idx == 1).Settings), ConfigurationIcons());
+            screen = Run("tap OK", "tap 4");
+            Assert.Equal(Icons(holiday), ConfigurationIcons(screen));
+            Assert.NotEqual(Icons(State.ConfigProfiles.Single(p => p.DeviceCustomConfig_Idx == 1).Settings), ConfigurationIcons(screen));
         }
 
         [Fact]
@@ -167,7 +155,7 @@ namespace rentaLix.Tests
             Assert.Contains("No dorneTor Device nearby", screen);
 
             screen = Run("ble dorneTor-7F2 -58", "ble Headphones", "tap refresh");
-            Assert.Contains("row 1: dorneTor-7F2", screen);
+            Assert.Contains("row 1: <icon f1a7> | dorneTor-7F2", screen);
             Assert.DoesNotContain("Headphones", screen);
 
             screen = Run("ble off", "tap refresh");

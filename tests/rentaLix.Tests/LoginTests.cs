@@ -24,7 +24,7 @@ namespace rentaLix.Tests
         {
             var home = Login("alice", "alice1");
             Assert.Contains("=== HomePage", home);
-            Assert.Contains("row 1: Cubes", home);
+            Assert.Contains("row 1: <icon f175> | Cubes", home);
             Assert.DoesNotContain("Lora Tag", home);
             var menu = Run("menu");
             Assert.Contains("Alice Hughes", menu);
@@ -33,7 +33,7 @@ namespace rentaLix.Tests
 
             Run("tap Logout");
             home = Run("type Username bob", "type Password bob123", "tap Login");
-            Assert.Contains("row 2: Lora Tag", home);
+            Assert.Contains("row 2: <icon f175> | Lora Tag", home);
             Assert.DoesNotContain("Cubes", home);
             menu = Run("menu");
             Assert.Contains("Bob Price", menu);

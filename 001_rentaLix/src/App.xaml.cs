@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Prism;
 using Prism.Ioc;
 using rentaLix.ViewModels;
@@ -104,17 +105,18 @@ namespace rentaLix
 
         void HandleConnectivityChanged(object sender, ConnectivityChangedEventArgs e)
         {
+            var shown = Application.Current.MainPage.Navigation.ModalStack.LastOrDefault() is InternetConnectivity;
             if (e.NetworkAccess != NetworkAccess.Internet)
             {
-                // Each change reported without internet pushes another InternetConnectivity page,
-                // so several can stack up before access returns.
-                Application.Current.MainPage.Navigation.PushModalAsync(new InternetConnectivity());
+                // A change reported without internet shows the InternetConnectivity page unless it is up.
+                if (!shown)
+                    Application.Current.MainPage.Navigation.PushModalAsync(new InternetConnectivity());
             }
             else
             {
-                // Runs on any change that reports internet access, whether or not a notice page is
-                // currently shown.
-                Application.Current.MainPage.Navigation.PopModalAsync(true);
+                // A change that reports internet access removes the notice page if it is shown.
+                if (shown)
+                    Application.Current.MainPage.Navigation.PopModalAsync(true);
             }
         }
 

@@ -22,8 +22,8 @@ namespace rentaLix.Droid
         /// </summary>
         public byte[] ImageResizer(byte[] imageData, float width, float height)
         {
-            Android.Graphics.Bitmap originalImage = Android.Graphics.BitmapFactory.DecodeByteArray(imageData, 0, imageData.Length);
-            Android.Graphics.Bitmap resizedImage = Android.Graphics.Bitmap.CreateScaledBitmap(originalImage, (int)width, (int)height, false);
+            using Android.Graphics.Bitmap originalImage = Android.Graphics.BitmapFactory.DecodeByteArray(imageData, 0, imageData.Length);
+            using Android.Graphics.Bitmap resizedImage = Android.Graphics.Bitmap.CreateScaledBitmap(originalImage, (int)width, (int)height, false);
             using (var stream = new System.IO.MemoryStream())
             {
                 resizedImage.Compress(Android.Graphics.Bitmap.CompressFormat.Jpeg, 100, stream);

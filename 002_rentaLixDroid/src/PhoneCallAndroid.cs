@@ -39,7 +39,7 @@ namespace rentaLix.Droid
             {
                 // Any failure is shown as a dialog with the full exception text instead of
                 // crashing, since async void would otherwise surface it unobserved.
-                new Android.App.AlertDialog.Builder(global::Android.App.Application.Context)
+                new Android.App.AlertDialog.Builder(Forms.Context)
                 .SetPositiveButton("OK", (sender, args) =>
                 {
 

@@ -54,7 +54,7 @@ namespace Android.Graphics
     }
 
     // The stand-in phone has no image codec; nothing in the app resizes images.
-    public class Bitmap
+    public class Bitmap : IDisposable
     {
         public enum CompressFormat
         {
@@ -64,6 +64,8 @@ namespace Android.Graphics
         public static Bitmap CreateScaledBitmap(Bitmap src, int dstWidth, int dstHeight, bool filter) => throw new NotSupportedException("no image codec on the stand-in phone");
 
         public bool Compress(CompressFormat format, int quality, Stream stream) => throw new NotSupportedException("no image codec on the stand-in phone");
+
+        public void Dispose() { }
     }
 
     public static class BitmapFactory

@@ -26,12 +26,10 @@ namespace Xamarin.Essentials
             set => dataFolder = value;
         }
 
-        // The network went away or came back: Connectivity reports it on the UI thread.
+        // The network changed (went away, came back or switched): Connectivity reports it on the UI thread.
         internal static void SetOnline(bool online)
         {
             var access = online ? NetworkAccess.Internet : NetworkAccess.None;
-            if (Connectivity.NetworkAccess == access)
-                return;
             Connectivity.NetworkAccess = access;
             Xamarin.Forms.Device.BeginInvokeOnMainThread(() => Connectivity.RaiseChanged(access));
         }

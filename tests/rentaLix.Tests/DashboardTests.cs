@@ -80,9 +80,11 @@ namespace rentaLix.Tests
             var screen = Run("offline");
             Assert.Contains("=== InternetConnectivity", screen);
             Assert.Contains("No Internet Connection", screen);
-            screen = Run("online");
+            screen = Run("offline", "online");
             Assert.Contains("=== HomePage", screen);
             Assert.DoesNotContain("InternetConnectivity", screen);
+            // A change with internet while another page is modal (the QR scanner) leaves it up.
+            Assert.Contains("=== ZXingScannerPage", Run("tap Cubes", "tap 6", "tap Scan", "online"));
         }
     }
 }

@@ -182,6 +182,9 @@ namespace rentaLix.Tests
             Assert.Contains("Please describe your problem", Run("type FName \"\"", "tap Update Profile"));
             Assert.Contains("Mobile No Between 11 and 14", Run("tap OK", "type FName Alice", "type \"Mobile No: 1\" 12345", "tap Update Profile"));
             Assert.Equal("07700900001", State.Users.Single(u => u.UserName == "alice").Mobile1);
+            // Without the server's country list the country row tells why no list opens.
+            State.Countries = null;
+            Assert.Contains("The server could not handle this request", Run("tap OK", "back", "tap Edit Account", "tap OK", "tap 6"));
         }
     }
 }

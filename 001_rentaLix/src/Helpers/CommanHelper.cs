@@ -95,7 +95,7 @@ namespace rentaLix.Helpers
                             if (photo != null)
                             {
                                 ImageSource imgSource = null;
-                                var stream = await photo.OpenReadAsync();
+                                using var stream = await photo.OpenReadAsync();
                                 var data = stream;
                                 var b = ReadFully(data);
                                 // The preview builds a fresh stream from the same byte array each
@@ -117,7 +117,7 @@ namespace rentaLix.Helpers
                                 if (photo != null)
                                 {
                                     ImageSource imgSource = null;
-                                    var stream = await photo.OpenReadAsync();
+                                    using var stream = await photo.OpenReadAsync();
                                     var data = stream;
                                     var b = ReadFully(data);
 

@@ -123,17 +123,23 @@ namespace rentaLix.ViewModels
                         }
                         else
                         {
-                            await webServiceManager.LogOutActiveDeviceApi(x.DeviceToken_idx);
+                            var result = await webServiceManager.LogOutActiveDeviceApi(x.DeviceToken_idx);
+                            if (result.ErrorCode != 0)
+                            {
+                                this.IsBusy = false;
+                                await PopupNavigation.Instance.PushAsync(new AlertPop_Up(AppResources.Alert, result.ErrorMessage));
+                                return;
+                            }
                         }
-                        // The entry is removed locally whatever the sign-out call returned, and
-                        // DeviceList must already be loaded or this throws and is swallowed below.
+                        // The entry is removed locally once signed out, and DeviceList must
+                        // already be loaded or this throws and is caught below.
                         DeviceList.Remove(x);
                         this.IsBusy = false;
 
                     }
                     catch (Exception ex)
                     {
-                        // On an exception IsBusy is not reset here and stays true.
+                        this.IsBusy = false;
                         return;
                     }
 

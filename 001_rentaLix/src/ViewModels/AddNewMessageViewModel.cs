@@ -29,7 +29,7 @@ namespace rentaLix.ViewModels
         /// March 2024".
         /// </summary>
         String _Date = DateTime.Today.ToString("dd MMMM yyyy");
-        public int AppearValue;
+        public int AppearValue = 3;
         bool _IsDraft = true;
         ObservableCollection<ItemModel> _userList;
         readonly INavigationService _navigationService;
@@ -147,7 +147,7 @@ namespace rentaLix.ViewModels
                 var obj = parameters["Sender"] as SentMailModel;
                 TitleX = obj.Title;
                 Body = obj.Body;
-                SelectedDate = obj.strSendDate;
+                SelectedDate = Convert.ToDateTime(obj.strSendDate, CultureInfo.GetCultureInfo("en-US")).ToString("dd MMMM yyyy");
                 // IsDraft is cleared when an existing message is opened, and stays true for a new
                 // one.
                 IsDraft = false;
@@ -242,8 +242,8 @@ namespace rentaLix.ViewModels
                                         // formatted in that same culture, so a month name that
                                         // fails to parse throws. The empty catch swallows that
                                         // with no message. strSendDate is always written in en-US,
-                                        // for example "05-Mar-2024". AppearOn is always 3 here,
-                                        // whatever the user picked in AppearCommand.
+                                        // for example "05-Mar-2024". AppearOn is what the user
+                                        // picked in AppearCommand, Both (3) until then.
                                         SentMailModel sentMailModel = new SentMailModel
                                         {
                                             CreatedBy = Preferences.Get("UserID", 0),
@@ -252,7 +252,7 @@ namespace rentaLix.ViewModels
                                             Body = Body,
                                             SendDate = Convert.ToDateTime(SelectedDate),
                                             strSendDate= Convert.ToDateTime(SelectedDate).ToString("dd-MMM-yyyy", CultureInfo.GetCultureInfo("en-US")),
-                                            AppearOn = 3,
+                                            AppearOn = (short)AppearValue,
                                             UserNameList = userNames,
                                             From = Preferences.Get("Username", ""),
                                             SendBy = Preferences.Get("UserID", 0).ToString(),
@@ -322,7 +322,7 @@ namespace rentaLix.ViewModels
                             Body = Body,
                             SendDate = Convert.ToDateTime(SelectedDate),
                             strSendDate= Convert.ToDateTime(SelectedDate).ToString("dd-MMM-yyyy", CultureInfo.GetCultureInfo("en-US")),
-                            AppearOn = 3,
+                            AppearOn = (short)AppearValue,
                             UserNameList = userNames,
                             From = Preferences.Get("Username", ""),
                             SendBy = Preferences.Get("UserID", 0).ToString(),

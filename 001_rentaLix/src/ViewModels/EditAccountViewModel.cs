@@ -281,7 +281,7 @@ namespace rentaLix.ViewModels
             }
             catch (Exception e)
             {
-
+                IsBusy = false;
             }
         }
 
@@ -349,6 +349,10 @@ namespace rentaLix.ViewModels
                                     Country = x.Text;
                                 }));
                             }
+                            else
+                            {
+                                await PopupNavigation.Instance.PushAsync(new AlertPop_Up(AppResources.Alert, respons.ErrorMessage));
+                            }
                         }
                         else
                         {
@@ -360,7 +364,7 @@ namespace rentaLix.ViewModels
                     }
                     catch (Exception e)
                     {
-
+                        IsBusy = false;
                     }
                 });
             }
@@ -453,6 +457,7 @@ namespace rentaLix.ViewModels
                                             }
                                             catch (Exception e)
                                             {
+                                                IsBusy = false;
                                                 await PopupNavigation.Instance.PushAsync(new AlertPop_Up(AppResources.Alert, e.Message));
                                             }
                                             return;

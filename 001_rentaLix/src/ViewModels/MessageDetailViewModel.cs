@@ -113,6 +113,7 @@ namespace rentaLix.ViewModels
                     }
                     catch (Exception)
                     {
+                        IsBusy = false;
                         return;
                     }
                     finally

@@ -146,6 +146,7 @@ namespace rentaLix.ViewModels
             }
             catch (Exception)
             {
+                IsBusy = false;
             }
         }
 

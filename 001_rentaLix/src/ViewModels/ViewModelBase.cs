@@ -15,7 +15,7 @@ namespace rentaLix.ViewModels
 {
     /// <summary>
     /// Base for page view models. It provides busy and connectivity flags, the themed logo,
-    /// language selection, and Prism navigation hooks that do nothing by default.
+    /// language selection, and Prism navigation hooks that do nothing by default (Destroy stops listening for connectivity).
     /// </summary>
     public class ViewModelBase : BindableBase, IInitialize, INavigationAware, IDestructible
     {
@@ -151,7 +151,7 @@ namespace rentaLix.ViewModels
         }
         public virtual void Destroy()
         {
-
+            Connectivity.ConnectivityChanged -= Connectivity_ConnectivityChanged;
         }
 
         private ObservableCollection<LanguageModel> _LanguageList;

@@ -52,9 +52,9 @@ namespace rentaLix.Droid.NotificationHendler
                         SendNotification(data);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                System.Console.WriteLine(ex.Message);
             }
 
 

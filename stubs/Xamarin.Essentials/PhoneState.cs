@@ -12,7 +12,7 @@ namespace Xamarin.Essentials
     {
         static string dataFolder;
 
-        // The phone's storage: Preferences keep preferences.json here, FileSystem.AppDataDirectory is its "files".
+        // The phone's storage: Preferences keep preferences.json here, SecureStorage securestorage.json, FileSystem.AppDataDirectory is its "files".
         internal static string DataFolder
         {
             get

@@ -7,26 +7,35 @@ namespace Xamarin.Essentials
 {
     public static class Preferences
     {
-        static readonly object gate = new object();
-        static JObject values;
-        static string loadedFrom;
+        static readonly PhoneFile file = new PhoneFile("preferences.json");
 
-        public static string Get(string key, string defaultValue) => Read(key, defaultValue);
-        public static int Get(string key, int defaultValue) => Read(key, defaultValue);
-        public static bool Get(string key, bool defaultValue) => Read(key, defaultValue);
+        public static string Get(string key, string defaultValue) => file.Read(key, defaultValue);
+        public static int Get(string key, int defaultValue) => file.Read(key, defaultValue);
+        public static bool Get(string key, bool defaultValue) => file.Read(key, defaultValue);
 
-        public static void Set(string key, string value) => Write(key, value);
-        public static void Set(string key, int value) => Write(key, value);
-        public static void Set(string key, bool value) => Write(key, value);
+        public static void Set(string key, string value) => file.Write(key, value);
+        public static void Set(string key, int value) => file.Write(key, value);
+        public static void Set(string key, bool value) => file.Write(key, value);
+    }
 
-        static T Read<T>(string key, T defaultValue)
+    // One JSON file of values in the phone's data folder (Preferences, SecureStorage).
+    internal class PhoneFile
+    {
+        readonly object gate = new object();
+        readonly string name;
+        JObject values;
+        string loadedFrom;
+
+        internal PhoneFile(string name) => this.name = name;
+
+        internal T Read<T>(string key, T defaultValue)
         {
             lock (gate)
                 return Load().TryGetValue(key, out var token) ? token.ToObject<T>() : defaultValue;
         }
 
         // A null string removes the key, so the next Get answers its default.
-        static void Write(string key, object value)
+        internal void Write(string key, object value)
         {
             lock (gate)
             {
@@ -40,9 +49,9 @@ namespace Xamarin.Essentials
         }
 
         // Read again whenever the phone's data folder has changed.
-        static JObject Load()
+        JObject Load()
         {
-            var path = Path.Combine(PhoneState.DataFolder, "preferences.json");
+            var path = Path.Combine(PhoneState.DataFolder, name);
             if (path != loadedFrom)
             {
                 values = File.Exists(path) ? JObject.Parse(File.ReadAllText(path)) : new JObject();

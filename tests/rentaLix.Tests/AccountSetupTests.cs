@@ -49,6 +49,15 @@ namespace rentaLix.Tests
         }
 
         [Fact]
+        public void ResetCodeIsMailedAndCheckedForAUserNameWithAPlus()
+        {
+            User("alice").UserName = "al+ice";
+            Start();
+            Assert.Contains("=== TokenPage", Run("type Username al+ice", "tap Forgot password", "tap Send Verification"));
+            Assert.Contains("=== ConfirmPasswordPage", Run("type Verification " + User("al+ice").ResetCode, "tap Next"));
+        }
+
+        [Fact]
         public void NewPasswordReplacesTheOldOne()
         {
             TokenPageWithCode("alice");
@@ -148,6 +157,16 @@ namespace rentaLix.Tests
             var carol = User("carol");
             Assert.True(carol.IsSignUpCompleted);
             Assert.Equal(("01-Jan-1990", 3, "CF3 1AB", "07700900003"), (carol.strDOB, carol.CountryId, carol.ZipCode, carol.Mobile1));
+        }
+
+        [Fact]
+        public void CountryListThatFailsToLoadShowsItsErrorAndThePickerStaysShut()
+        {
+            State.Countries = null;
+            Assert.Contains("The server could not handle this request", Login("carol", "carol1"));
+            var screen = Run("tap OK", "tap 6");
+            Assert.Contains("=== CompleteRegistration", screen);
+            Assert.DoesNotContain("app error", screen);
         }
 
         [Fact]

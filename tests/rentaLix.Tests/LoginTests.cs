@@ -81,6 +81,23 @@ namespace rentaLix.Tests
         }
 
         [Fact]
+        public void LoginKeepsThePasswordOutOfThePreferences()
+        {
+            Login("alice", "alice1");
+            var folder = Path.GetDirectoryName(Xamarin.Essentials.FileSystem.AppDataDirectory);
+            Assert.DoesNotContain("alice1", File.ReadAllText(Path.Combine(folder, "preferences.json")));
+        }
+
+        [Fact]
+        public void SavedTokenWithTheServerDownGoesBackToLoginPage()
+        {
+            Login("alice", "alice1");
+            SynchronizationContext.SetSynchronizationContext(null);
+            Server.StopAsync().GetAwaiter().GetResult();
+            Assert.Contains("=== LoginPage", Restart());
+        }
+
+        [Fact]
         public void SavedTokenLoggedOutFromElsewhereGoesBackToLoginPage()
         {
             Login("alice", "alice1");

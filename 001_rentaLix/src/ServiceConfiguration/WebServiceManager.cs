@@ -148,19 +148,19 @@ namespace rentaLix.ServiceConfiguration
         /// <param name="UserName"></param>
         public async Task<WebServiceResult<bool>> Forgotpassword(string UserName)
         {
-            // UserName is concatenated unescaped, and the PlatForm value is the constant AppName,
+            // UserName is escaped for the query string, and the PlatForm value is the constant AppName,
             // so the server can tell which app asked for the reset mail.
-            var url = ForgotpasswordUrl + UserName + "&PlatForm="+ Constants.AppName.ToString();
+            var url = ForgotpasswordUrl + Uri.EscapeDataString(UserName) + "&PlatForm="+ Constants.AppName.ToString();
             return await webService.PostAsync<bool>(url, "");
         }
 
         /// <summary>
         /// Confirms a password reset token for a user; both values go into the query string
-        /// unescaped and the POST body is empty.
+        /// escaped and the POST body is empty.
         /// </summary>
         public async Task<WebServiceResult<bool>> ForgotpasswordToken(string UserName, string Token)
         {
-            var url = ForgotpasswordTokenUrl + UserName + "&ToolUserToken=" + Token;
+            var url = ForgotpasswordTokenUrl + Uri.EscapeDataString(UserName) + "&ToolUserToken=" + Uri.EscapeDataString(Token);
             return await webService.PostAsync<bool>(url, "");
         }
 

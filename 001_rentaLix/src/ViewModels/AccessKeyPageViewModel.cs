@@ -228,7 +228,8 @@ namespace rentaLix.ViewModels
             }
             catch (Exception ex)
             {
-
+                IsBusy = false;
+                await PopupNavigation.Instance.PushAsync(new AlertPop_Up(AppResources.Alert, ex.Message));
             }
         }
     }

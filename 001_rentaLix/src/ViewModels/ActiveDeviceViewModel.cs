@@ -117,7 +117,7 @@ namespace rentaLix.ViewModels
                             Xamarin.Essentials.Preferences.Set("access_token", "");
                             Xamarin.Essentials.Preferences.Set("Username", "");
                             Xamarin.Essentials.Preferences.Set("UserID", 0);
-                            Xamarin.Essentials.Preferences.Set("Password", "");
+                            Xamarin.Essentials.SecureStorage.Remove("Password");
                             Xamarin.Essentials.Preferences.Set("Name", "");
                             await _navigationService.NavigateAsync("/LoginPage");
                         }

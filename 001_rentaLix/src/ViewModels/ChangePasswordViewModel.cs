@@ -293,9 +293,8 @@ namespace rentaLix.ViewModels
                         ValidationText = AppResources.Medium;
                         IsValidationPassVisible = true;
                         ProgressColor = Color.Blue;
-                        // Medium leaves RowHeight as it was, so the row height comes from
-                        // whichever branch ran earlier or its initial zero.
                         ProgressCount = 0.66;
+                        RowHeight = 20;
                     }
                     else
                     {
@@ -408,7 +407,7 @@ namespace rentaLix.ViewModels
                 OldPasswordErrorMessage = AppResources.PleaseEnterCurrentPassword;
                 return;
             }
-            if (String.IsNullOrEmpty(NewPassword))
+            if (String.IsNullOrWhiteSpace(NewPassword))
             {
                 IsPasswordErrorVisible = true;
                 PasswordErrorMessage = AppResources.PleaseEnterNewPassword;
@@ -466,7 +465,7 @@ namespace rentaLix.ViewModels
             IsBusy = false;
             if (webServiceResult.ErrorCode == 0)
             {
-                Preferences.Set("Password", NewPassword);
+                await SecureStorage.SetAsync("Password", NewPassword);
                 // On success the screen goes back only when the popup's callback runs, not right
                 // after the popup is shown.
                 await PopupNavigation.Instance.PushAsync(new GlobalPopUpAndLoading.AlertPop_Up(AppResources.Success, AppResources.PasswordChanged, async delegate ()

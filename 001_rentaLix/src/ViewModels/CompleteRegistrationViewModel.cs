@@ -381,7 +381,7 @@ namespace rentaLix.ViewModels
         }
         
         /// <summary>
-        /// Any failure is swallowed, leaving IsBusy set and CountryList unchanged.
+        /// A failed call shows its error and leaves CountryList unchanged.
         /// </summary>
         async void GetCountry()
         {
@@ -390,10 +390,14 @@ namespace rentaLix.ViewModels
                 IsBusy = true;
                 var webServiceResult = await webServiceManager.GetCountry();
                 IsBusy = false;
-                CountryList = webServiceResult.Data;
+                if (webServiceResult.ErrorCode == 0)
+                    CountryList = webServiceResult.Data;
+                else
+                    await PopupNavigation.Instance.PushAsync(new GlobalPopUpAndLoading.AlertPop_Up(AppResources.Alert, webServiceResult.ErrorMessage, null));
             }
             catch (Exception)
             {
+                IsBusy = false;
             }
         }
         public DelegateCommand CountryCommand
@@ -403,7 +407,8 @@ namespace rentaLix.ViewModels
                 // A new command is built on each read of this property.
                 return new DelegateCommand(async () =>
                 {
-                    await PopupNavigation.Instance.PushAsync(new CountryPopUp(CountryList.ToList(), AssignVal));
+                    if (CountryList != null)
+                        await PopupNavigation.Instance.PushAsync(new CountryPopUp(CountryList.ToList(), AssignVal));
                 });
                 void AssignVal(ItemModel x)
                 {

@@ -168,7 +168,7 @@ namespace rentaLix.ViewModels
         {
             try
             {
-                if (!Constants.Internet)
+                if (!Constants.Internet && name != "Cancel")
                 {
                     await PopupNavigation.Instance.PushAsync(new AlertPop_Up(AppResources.No_Internet, AppResources.Checkyourinternetconnection), true);
                     return;
@@ -210,7 +210,7 @@ namespace rentaLix.ViewModels
                         if (resetPasswordResult.IsSuccess)
                         {
                             Preferences.Set("Username", Username);
-                            Preferences.Set("Password", Password);
+                            await SecureStorage.SetAsync("Password", Password);
 
                             await _navigationService.NavigateAsync("LoginPage");
 
@@ -228,6 +228,8 @@ namespace rentaLix.ViewModels
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                IsBusy = false;
+                await PopupNavigation.Instance.PushAsync(new AlertPop_Up(AppResources.Failed, ex.Message), true);
             }
         }
 

@@ -213,7 +213,7 @@ namespace rentaLix.ViewModels
                     if (result.ErrorCode == 0)
                     {
                         await PopupNavigation.Instance.PushAsync(new AlertPop_Up(AppResources.Thankyou, "Password changed successfully"));
-                        Preferences.Set("Password", Password);
+                        await SecureStorage.SetAsync("Password", Password);
                         Preferences.Set("Username", Username);
                         await _navigationService.NavigateAsync("/LoginPage");
                     }
@@ -302,7 +302,7 @@ namespace rentaLix.ViewModels
                         this.IsValidationPassVisible = true;
                         this.ProgressColor = Color.Blue;
                         this.ProgressCount = 0.66;
-                       
+                        RowHeight = 20;
                     }
                     else
                     {

@@ -116,7 +116,7 @@ namespace rentaLix.ViewModels
             {
                 Preferences.Set("remenberMe", value);
                 Preferences.Set("Username", username);
-                Preferences.Set("Password", password);
+                SecureStorage.SetAsync("Password", password ?? "");
                 SetProperty(ref remenberMe, value);
             }
         }
@@ -131,7 +131,7 @@ namespace rentaLix.ViewModels
             if (Preferences.Get("IsChangeLanguage", false))
             {
                 username = Preferences.Get("UsernameTemp", "");
-                password = Preferences.Get("PasswordTemp", "");
+                password = SecureStorage.GetAsync("PasswordTemp").Result;
                 Preferences.Set("IsChangeLanguage", false);
             }
             else
@@ -139,7 +139,7 @@ namespace rentaLix.ViewModels
                 if (RemenberMe)
                 {
                     username = Preferences.Get("Username", "");
-                    password = Preferences.Get("Password", "");
+                    password = SecureStorage.GetAsync("Password").Result;
                 }
             }
         }
@@ -208,7 +208,7 @@ namespace rentaLix.ViewModels
                                                 Preferences.Set("access_token", result.Data.access_token);
                                                 Preferences.Set("Username", result.Data.UserName);
                                                 Preferences.Set("UserID", result.Data.User_Idx);
-                                                Preferences.Set("Password", Password);
+                                                await SecureStorage.SetAsync("Password", Password);
                                                 Preferences.Set("Name", result.Data.FullName);
                                                 Preferences.Set("RoleID", result.Data.Roleid);
                                                 Preferences.Set("Initial", result.Data.IsDefaultConfigSet);
@@ -288,6 +288,7 @@ namespace rentaLix.ViewModels
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                await PopupNavigation.Instance.PushAsync(new AlertPop_Up(AppResources.Failed, e.Message), true);
             }
             finally
             {
@@ -345,7 +346,7 @@ namespace rentaLix.ViewModels
               try
               {
                   Preferences.Set("UsernameTemp", username);
-                  Preferences.Set("PasswordTemp", password);
+                  await SecureStorage.SetAsync("PasswordTemp", password ?? "");
                   Preferences.Set("IsChangeLanguage", true);
                   if (Device.RuntimePlatform == "Android")
                   {

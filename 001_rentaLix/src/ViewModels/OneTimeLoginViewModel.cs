@@ -40,7 +40,7 @@ namespace rentaLix.ViewModels
             {
               
                 Username = Xamarin.Essentials.Preferences.Get("Username", "");
-                Password = Xamarin.Essentials.Preferences.Get("Password", "");
+                Password = await Xamarin.Essentials.SecureStorage.GetAsync("Password");
                 IsBusy = true;
                 LoadingText = AppResources.logininprocessing;
                 if (Constants.Internet)
@@ -55,7 +55,7 @@ namespace rentaLix.ViewModels
                     };
 
                     var respons = await webServiceManager.CheckUserTokenAsync(sender);
-                    if (string.IsNullOrEmpty(respons.Data.DeviceToken))
+                    if (respons.ErrorCode != 0 || string.IsNullOrEmpty(respons.Data.DeviceToken))
                     {
                         await _navigationService.NavigateAsync(nameof(LoginPage));
                         return;
@@ -81,6 +81,7 @@ namespace rentaLix.ViewModels
                             LoginCheck();
                         }
                     }
+                    else LoginCheck();
 
                     
 
@@ -95,6 +96,7 @@ namespace rentaLix.ViewModels
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                IsBusy = false;
             }
         }
 
@@ -118,7 +120,7 @@ namespace rentaLix.ViewModels
                         Xamarin.Essentials.Preferences.Set("access_token", response.Data.access_token);
                         Xamarin.Essentials.Preferences.Set("Username", response.Data.UserName);
                         Xamarin.Essentials.Preferences.Set("UserID",response.Data.User_Idx);
-                        Xamarin.Essentials.Preferences.Set("Password", Password);
+                        await Xamarin.Essentials.SecureStorage.SetAsync("Password", Password);
                         Xamarin.Essentials.Preferences.Set("Name",response.Data.FullName);
                         Xamarin.Essentials.Preferences.Set("Initial",response.Data.IsDefaultConfigSet);
 
@@ -148,7 +150,7 @@ namespace rentaLix.ViewModels
                         }
                         else
                         {
-                            await PopupNavigation.Instance.PushAsync(new AlertPop_Up(AppResources.Failed, response.ErrorMessage));
+                            await PopupNavigation.Instance.PushAsync(new AlertPop_Up(AppResources.Failed, credentialsResult.ErrorMessage));
                             await _navigationService.NavigateAsync(nameof(LoginPage));
                         }
                         
@@ -165,8 +167,7 @@ namespace rentaLix.ViewModels
             }
             catch (Exception)
             {
-
-              
+                await _navigationService.NavigateAsync(nameof(LoginPage));
             }
             finally
             {

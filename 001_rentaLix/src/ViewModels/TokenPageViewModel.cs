@@ -77,9 +77,8 @@ namespace rentaLix.ViewModels
         {
             try
             {
-                // The connectivity check runs before the switch, so while offline even "Cancel"
-                // only shows the alert and stays on the page.
-                if (!Constants.Internet)
+                // The connectivity check runs before the switch; only "Cancel" goes on while offline.
+                if (!Constants.Internet && name != "Cancel")
                 {
                     await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new GlobalPopUpAndLoading.AlertPop_Up(AppResources.No_Internet, AppResources.Checkyourinternetconnection));
                     return;
@@ -125,6 +124,8 @@ namespace rentaLix.ViewModels
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                IsBusy = false;
+                await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new GlobalPopUpAndLoading.AlertPop_Up(AppResources.Failed, ex.Message));
             }
         }
 

@@ -40,9 +40,9 @@ namespace rentaLix.Views
                 string text = birthdate.Text;
                 if (!string.IsNullOrEmpty(text?.Trim()))
                 {
-                    // An 11-character value is skipped without checks, so an already rewritten
-                    // date such as "05-Mar-1990" passes through untouched.
-                    if (text.Length == 11)
+                    // An 11-character valid date is skipped, so an already rewritten date such as
+                    // "05-Mar-1990" passes through untouched.
+                    if (text.Length == 11 && ValidateDate(text))
                     {
                         return;
                     }
@@ -103,6 +103,8 @@ namespace rentaLix.Views
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                viewModel.IsDOB = true;
+                viewModel.DOBMessage = "Date is incorrect.";
             }
         }
 

@@ -89,11 +89,10 @@ namespace rentaLix.Tests
         }
 
         [Fact]
-        public void SavedTokenWithTheServerDownGoesBackToLoginPage()
+        public void SavedTokenThatCannotBeCheckedGoesBackToLoginPage()
         {
             Login("alice", "alice1");
-            SynchronizationContext.SetSynchronizationContext(null);
-            Server.StopAsync().GetAwaiter().GetResult();
+            State.Sessions = null;
             Assert.Contains("=== LoginPage", Restart());
         }
 

@@ -148,7 +148,7 @@ namespace rentaLix.Tests
         {
             Alerts();
             var screen = Run("tap row 1:");
-            foreach (var shown in new[] { "(SN1001) Garden Cube", "Movement (PIR)", "4.C", "95%", "88%", "RenderImage?id=alert_1&", "(1 pins",
+            foreach (var shown in new[] { "(SN1001) Garden Cube", "Movement (PIR)", "4.C", "95%", "88%", "RenderImage?id=alert_1&", "(1 pins, around 51.49, -3.18)",
                 "pin My Location at 51.49, -3.18", "Remaining Time", "Secs / 300 sec" })
                 Assert.Contains(shown, screen);
             Assert.DoesNotContain("Camera Disabled", screen);
@@ -199,6 +199,18 @@ namespace rentaLix.Tests
             screen = Run("tap Escalate Option", "tap Alert Image");
             var file = screen.Split('\n').First(l => l.StartsWith("* shared file: Alert Image | ")).Split(" | ")[1].Trim();
             Assert.True(new FileInfo(file).Length > 0);
+        }
+
+        [Fact]
+        public void SharingAPhotoTheServerNoLongerHasSaysSoAndStopsLoading()
+        {
+            Alerts();
+            Run("tap row 2:", "tap Escalate Option");
+            State.Alerts.Single(a => a.alertlog_idx == 2).image_id = false;
+            var screen = Run("tap Alert Image");
+            Assert.DoesNotContain("app error", screen);
+            Assert.DoesNotContain("(loading...)", screen);
+            Assert.Contains("=== popup AlertPop_Up", screen);
         }
 
         [Fact]

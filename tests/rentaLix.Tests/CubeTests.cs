@@ -149,6 +149,14 @@ namespace rentaLix.Tests
             Assert.Contains("cube is permanently off", Run("tap OK", "tap 17"));
         }
 
+        [Fact]
+        public void UntilSwitchedOnIgnoresLettersLeftInTheHours()
+        {
+            Cubes();
+            Assert.Contains("Configration save successfully", Run("tap 7", "type SwitchOffNumber x", "tap ManualSwitch", "tap Save"));
+            Assert.True(State.Schedules.Single(x => x.DeviceID == 101).IsDevicePermanentOff);
+        }
+
         // The Bluetooth radio and what is in range belong to the stand-in phone for the whole run,
         // so the empty list is seen before anything is put in range.
         [Fact]

@@ -74,6 +74,17 @@ namespace rentaLix.Tests
         }
 
         [Fact]
+        public void InitialConfigurationTheServerRefusesIsReportedAsFailed()
+        {
+            Login("erin", "erin12");
+            State.DefaultConfigs.RemoveAll(d => d.Text == "Low power");
+            var screen = Run("tap Low power", "tap Confirm");
+            Assert.Contains("There is no such default configuration.", screen);
+            Assert.DoesNotContain("saved successfully", screen);
+            Assert.False(State.Users.Single(u => u.UserName == "erin").IsDefaultConfigSet);
+        }
+
+        [Fact]
         public void OfflineShowsInternetConnectivityAndOnlineRemovesIt()
         {
             Login("alice", "alice1");

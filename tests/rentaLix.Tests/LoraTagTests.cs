@@ -70,6 +70,15 @@ namespace rentaLix.Tests
         }
 
         [Fact]
+        public void SwitchOffPermanentlyIgnoresLettersLeftInTheHours()
+        {
+            OpenTags();
+            OpenGateSensor();
+            Assert.Contains("Lora Tag saved successfully", Run("type SwitchOffNumber ab", "tap ManualSwitch", "tap Save"));
+            Assert.True(ScheduleOf(201).IsDevicePermanentOff);
+        }
+
+        [Fact]
         public void CancelPendingScheduleRemovesItAndClosesTheConfirmation()
         {
             OpenTags();

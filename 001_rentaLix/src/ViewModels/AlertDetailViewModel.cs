@@ -427,12 +427,20 @@ namespace rentaLix.ViewModels
                             }
                             else
                             {
-                                var earthquakeFilename = await GetImagePath();
-                                await Xamarin.Essentials.Share.RequestAsync(new ShareFileRequest
+                                try
                                 {
-                                    Title = AppResources.AlertImage,
-                                    File = new ShareFile(earthquakeFilename)
-                                });
+                                    var earthquakeFilename = await GetImagePath();
+                                    await Xamarin.Essentials.Share.RequestAsync(new ShareFileRequest
+                                    {
+                                        Title = AppResources.AlertImage,
+                                        File = new ShareFile(earthquakeFilename)
+                                    });
+                                }
+                                catch (Exception e)
+                                {
+                                    IsBusy = false;
+                                    await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new AlertPop_Up(AppResources.Alert, e.Message), true);
+                                }
                             }
                         }), true);
                     }

@@ -326,7 +326,7 @@ namespace rentaLix.ViewModels
                     }
                     catch (Exception ex)
                     {
-
+                        await PopupNavigation.Instance.PushAsync(new AlertPop_Up(AppResources.Alert, ex.Message));
                     }
                     finally
                     {
@@ -361,7 +361,7 @@ namespace rentaLix.ViewModels
                      try
                      {
                          CanExecute = false;
-                         await PopupNavigation.Instance.PushAsync(new NewConfirmPopup(AppResources.Configuration, AppResources.wanttodelete,
+                         await PopupNavigation.Instance.PushAsync(new NewConfirmPopup(AppResources.Confirmation, AppResources.wanttodelete,
                           async () =>
                            {
                                await PopupNavigation.Instance.PopAsync();

@@ -48,6 +48,7 @@ namespace rentaLix.ViewModels
 
 
         private readonly IAdapter adapter;
+        private EventHandler<DeviceEventArgs> discovered;
 
         public BluetoothViewModel(INavigationService navigationService) : base(navigationService)
         {
@@ -90,9 +91,10 @@ namespace rentaLix.ViewModels
                 // Scan timeout in milliseconds: 10000 stops the scan after 10 seconds.
                 adapter.ScanTimeout = (10000);
 
-                // A new handler is added on every call, so after each refresh several handlers run
-                // per discovery; the name check keeps the list free of duplicates.
-                adapter.DeviceDiscovered += (s, a) =>
+                // The handler of an earlier call is removed first, so one handler runs per
+                // discovery; the name check keeps the list free of duplicates.
+                adapter.DeviceDiscovered -= discovered;
+                adapter.DeviceDiscovered += discovered = (s, a) =>
                 {
 
                     // Walks every device found so far, not only the new one, and relies on the
@@ -124,7 +126,7 @@ namespace rentaLix.ViewModels
             }
             catch (Exception ex)
             {
-
+                await PopupNavigation.Instance.PushAsync(new AlertPop_Up(AppResources.Alert, ex.Message));
             }
             finally
             {
@@ -167,6 +169,11 @@ namespace rentaLix.ViewModels
 
             });
             }
+        }
+
+        public override void Destroy()
+        {
+            adapter.DeviceDiscovered -= discovered;
         }
     }
 }

@@ -30,7 +30,7 @@ namespace rentaLix.ViewModels
             _navigationService = navigationService;
             webServiceManager = new WebServiceManager();
             CurrentConfiguration = new DelegateCommand<CubeListModel>(x => { GetCurrentConfiguration(x); }, x => CanExecute);
-            LinkTag = new DelegateCommand<CubeListModel>(x => { OpenLinkTag(x); }, x => CanExecute);
+            LinkTag = new DelegateCommand<CubeListModel>(async x => { await OpenLinkTag(x); }, x => CanExecute);
             Switchoff = new DelegateCommand<CubeListModel>(async x => { await OpenSwitchoff(x); }, x => CanExecute);
         }
 
@@ -55,18 +55,17 @@ namespace rentaLix.ViewModels
             }
         }
 
-        private void OpenLinkTag(object obj)
+        private async Task OpenLinkTag(object obj)
         {
             try
             {
-                // CanExecute is set back to true in the finally block as soon as
-                // BeginInvokeOnMainThread queues the work. That happens before the fetch or the
-                // popup has run, so the command can be re-entered while a request is still in
+                // CanExecute is set back to true in the finally block once the fetch has run and
+                // its popup is shown, so the command cannot be re-entered while a request is in
                 // flight.
                 CanExecute = false;
-                // The work runs inside a queued main-thread callback, so exceptions thrown inside
-                // it do not reach the surrounding catch block.
-                Device.BeginInvokeOnMainThread(async () =>
+                // The work is awaited on the main thread, so exceptions thrown inside it reach
+                // the surrounding catch block.
+                await Device.InvokeOnMainThreadAsync(async () =>
                 {
                     CubeListModel Data = obj as CubeListModel;
                     IsBusy = true;
@@ -278,8 +277,8 @@ namespace rentaLix.ViewModels
                 CanExecute = false;
                 string SwitchRemainingTime = string.Empty;
                 string TimeStart = string.Empty;
-                // A null or non-CubeListModel argument throws here, and the empty catch block
-                // swallows the exception.
+                // A null or non-CubeListModel argument throws here, and the catch block shows the
+                // exception's message.
                 var Data = obj as CubeListModel;
                 IsBusy = true;
                 LoadingText = AppResources.Pleasewait;
@@ -353,7 +352,7 @@ namespace rentaLix.ViewModels
                                 {
                                     isDeviceEnable = true,
                                     DeviceId = Data.device_idx,
-                                    DeviceHours = SwitchHours == "" ? 0 : Convert.ToInt32(SwitchHours),
+                                    DeviceHours = int.TryParse(SwitchHours, out int hours) ? hours : 0,
                                     IsDevicePermanentOff = NextManula
                                 });
                                 IsBusy = false;
@@ -395,8 +394,10 @@ namespace rentaLix.ViewModels
 
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                IsBusy = false;
+                await PopupNavigation.Instance.PushAsync(new AlertPop_Up(AppResources.Alert, e.Message));
             }
             finally
             {
@@ -642,8 +643,6 @@ namespace rentaLix.ViewModels
                 // Both requests run one after the other, and their errors are reported on their
                 // own. A failed cube list still lets the configuration list load.
                 var resultConfiguration = await webServiceManager.FetchConfigurationList(userid.ToString());
-                // IsBusy is only reset on this path. If either awaited call throws, the catch
-                // block leaves the loading indicator on.
                 IsBusy = false;
                 if (result.ErrorCode == 0)
                 {
@@ -669,6 +668,8 @@ namespace rentaLix.ViewModels
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                IsBusy = false;
+                await PopupNavigation.Instance.PushAsync(new AlertPop_Up(AppResources.Alert, e.Message));
             }
         }
 

@@ -169,15 +169,14 @@ namespace rentaLix.ViewModels
                             else
                         {
                             // The permanent branch skips hour validation; DeviceHours is sent as 0
-                            // for an empty entry and otherwise parsed with Convert.ToInt32, which
-                            // throws on non-numeric text and lands in the catch below.
+                            // for an empty or non-numeric entry and otherwise as the entered number.
                             IsBusy = true;
                             LoadingText = AppResources.Pleasewait;
                             WebServiceResult<bool> Switchoffresult = await webServiceManager.LoraTagOnOffConfigration(new DeviceSwitchOffReq()
                             {
                                 isDeviceEnable = true,
                                 LoraTagID = Data.LoraTagID,
-                                DeviceHours = SwitchHours == "" ? 0 : Convert.ToInt32(SwitchHours),
+                                DeviceHours = int.TryParse(SwitchHours, out int hours) ? hours : 0,
                                 IsDevicePermanentOff = NextManula
                             });
                             IsBusy = false;

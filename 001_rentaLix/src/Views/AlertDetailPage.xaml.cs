@@ -34,6 +34,7 @@ namespace rentaLix.Views
                     Icon = BitmapDescriptorFactory.DefaultMarker(Color.Blue),
                     Label = "My Location",
                 };
+                map.Pins.Clear();
                 map.Pins.Add(pin);
                 // Centres on the same coordinates as the pin, showing about half a mile around it,
                 // with animation.

@@ -69,15 +69,15 @@ namespace rentaLix.Views
                                   CreatedBy = Preferences.Get("UserID", 0)
                               };
                               Model.IsBusy = true;
-                              await Model.webServiceManager.SaveDefaultTranmitterConfig(data);
+                              var saveResult = await Model.webServiceManager.SaveDefaultTranmitterConfig(data);
                               Model.IsBusy = false;
-                              if (webServiceResult.ErrorCode == 0)
+                              if (saveResult.ErrorCode == 0)
                               {
                                   await PopupNavigation.Instance.PushAsync(new AlertPop_Up(AppResources.Success, "Initial Configuration saved successfully.", null), true);
                               }
                               else
                               {
-                                  await PopupNavigation.Instance.PushAsync(new AlertPop_Up(AppResources.Failed, webServiceResult.ErrorMessage, async () =>
+                                  await PopupNavigation.Instance.PushAsync(new AlertPop_Up(AppResources.Failed, saveResult.ErrorMessage, async () =>
                                   {
                                       // Retrying reruns ConfigPopup from the start, which reloads
                                       // the list before prompting again.

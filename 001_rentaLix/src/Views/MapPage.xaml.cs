@@ -26,8 +26,7 @@ namespace rentaLix.Views
             InitializeComponent();
         }
         /// <summary>
-        /// Runs on every appearance, so returning to the page adds another pin without removing
-        /// earlier ones.
+        /// Runs on every appearance, so returning to the page replaces the earlier pin.
         /// </summary>
         protected async override void OnAppearing() 
         {
@@ -44,6 +43,7 @@ namespace rentaLix.Views
                 Icon = BitmapDescriptorFactory.DefaultMarker(Color.Blue),
                 Label = "My Location"
             };
+            map.Pins.Clear();
             map.Pins.Add(markerMy);
 
             // The half-mile radius sets roughly a one-mile-wide span around the same point as the
@@ -62,8 +62,8 @@ namespace rentaLix.Views
             // Overrides the Satellite type set in XAML, so the page always opens in street view,
             // matching the button colours below.
             map.MapType = MapType.Street;
-            BtnHybrid.BackgroundColor = Color.Gray;
-            BtnStreet.BackgroundColor = Color.FromHex("#aba8dc");
+            BtnStreet.BackgroundColor = Color.Gray;
+            BtnHybrid.BackgroundColor = Color.FromHex("#aba8dc");
         }
     }
 }

@@ -233,15 +233,16 @@ namespace StandInPhone
         static bool Same(string a, string b) => string.Equals(a?.Trim(), b, StringComparison.OrdinalIgnoreCase);
 
         // Idle: nothing ran for a moment, no web call of the app under way, no Bluetooth scan, no timer
-        // (a Device.StartTimer, a Task.Delay) due soon after the command, no async void method of the
+        // due soon (a Device.StartTimer soon after the command, a Task.Delay soon after it was set), no async void method of the
         // app and no Loading overlay still waiting on a timer (an HTTP call's timeout runs while it is
         // under way) or on work of the thread pool (an answer read after the call), and no splash in
-        // front. The overlay stands for a load that is neither awaited nor async void, such as the
-        // one a view model starts from its constructor.
+        // front, and no work queued for the thread pool that has not started. The overlay stands for a
+        // load that is neither awaited nor async void, such as the one a view model starts from its constructor.
         void WaitIdle()
         {
             var clock = Stopwatch.StartNew();
             var lastRan = TimeSpan.Zero;
+            var noNewTimer = TimeSpan.Zero;
             while (clock.Elapsed < Cap)
             {
                 SynchronizationContext.SetSynchronizationContext(context);
@@ -261,9 +262,13 @@ namespace StandInPhone
                     continue;
                 }
                 var due = MainLooper.NextDue;
+                // Timers of the last command that end lower the mark, so one set now still counts as new.
+                timers = Math.Min(timers, Timer.ActiveCount);
                 bool timing = Timer.ActiveCount > timers;
-                bool soon = clock.Elapsed < DelayWindow && (due != null && clock.Elapsed + due.Value < DelayWindow || timing);
-                bool busy = Calls.Running || ((context.Running > 0 || ShowsLoading()) && (timing || PoolWorking())) || CrossBluetoothLE.Current.Adapter.IsScanning || InSplash();
+                if (!timing)
+                    noNewTimer = clock.Elapsed;
+                bool soon = clock.Elapsed < DelayWindow && due != null && clock.Elapsed + due.Value < DelayWindow || timing && clock.Elapsed - noNewTimer < DelayWindow;
+                bool busy = Calls.Running || ((context.Running > 0 || ShowsLoading()) && (timing || PoolWorking())) || CrossBluetoothLE.Current.Adapter.IsScanning || InSplash() || ThreadPool.PendingWorkItemCount > 0;
                 if (!soon && !busy && clock.Elapsed - lastRan > Quiet)
                     break;
                 Thread.Sleep(10);

@@ -173,6 +173,7 @@ namespace rentaLix.ViewModels
 
         public override void Destroy()
         {
+            base.Destroy();
             adapter.DeviceDiscovered -= discovered;
         }
     }

@@ -6,7 +6,7 @@ using System;
 namespace rentaLix.Droid
 {
     // You can specify additional application information in this attribute
-    [global::Android.App.ApplicationAttribute]
+    [Application]
     public class MainApplication : Application
     {
         /// <summary>

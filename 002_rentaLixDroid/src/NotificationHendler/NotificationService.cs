@@ -11,15 +11,13 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using Android.Media;
-using AndroidX.Core.App;
-using System.Security.Cryptography;
 using Android.Util;
 using rentaLix.AppResource;
 
 namespace rentaLix.Droid.NotificationHendler
 {
-    [global::Android.App.ServiceAttribute(Exported = true)]
-    [global::Android.App.IntentFilterAttribute(new[] { "com.google.firebase.MESSAGING_EVENT" })]
+    [Service(Exported = true)]
+    [IntentFilter(new[] { "com.google.firebase.MESSAGING_EVENT" })]
     public class NotificationService : FirebaseMessagingService
     {
         private const string TAG = "MyFirebaseMsgService";

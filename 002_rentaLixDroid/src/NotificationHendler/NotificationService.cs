@@ -67,7 +67,7 @@ namespace rentaLix.Droid.NotificationHendler
             intent.AddFlags(ActivityFlags.ClearTop);
             // Immutable is required for PendingIntents on Android 12 and later.
             var pendingIntent = PendingIntent.GetActivity(this, 0, intent, PendingIntentFlags.Immutable);
-            var id = 2131165631;
+            var id = Resource.Raw.sms_sound;
             string uri = "android.resource://" + this.PackageName + "/raw/" + id.ToString();
             sound = Android.Net.Uri.Parse(uri);
             String name = this.Resources.GetString(Resource.String.sms_name);
@@ -126,7 +126,7 @@ namespace rentaLix.Droid.NotificationHendler
             var intent = new Intent(this, typeof(SplashActivity));
             intent.AddFlags(ActivityFlags.ClearTop);
             var pendingIntent = PendingIntent.GetActivity(this, 0, intent, PendingIntentFlags.Immutable);
-            var id = 2131165627;
+            var id = Resource.Raw.location_sound;
             string uri = "android.resource://" + this.PackageName + "/raw/" + id.ToString();
             sound = Android.Net.Uri.Parse(uri);
             String name = this.Resources.GetString(Resource.String.sms_name);

@@ -1,7 +1,7 @@
 using Android.Gms.Maps.Model;
 using System.Collections.Concurrent;
 using Xamarin.Forms.GoogleMaps.Android.Factories;
-using A = Xamarin.Forms.GoogleMaps;
+using FormsMaps = Xamarin.Forms.GoogleMaps;
 
 namespace rentaLix.Droid
 {
@@ -13,7 +13,7 @@ namespace rentaLix.Droid
     {
         private readonly ConcurrentDictionary<string, BitmapDescriptor> _cache = new ConcurrentDictionary<string, BitmapDescriptor>();
 
-        public BitmapDescriptor ToNative(A.BitmapDescriptor descriptor)
+        public BitmapDescriptor ToNative(FormsMaps.BitmapDescriptor descriptor)
         {
             var defaultFactory = DefaultBitmapDescriptorFactory.Instance;
             // Descriptors with a null or empty Id are converted every time and never cached; two

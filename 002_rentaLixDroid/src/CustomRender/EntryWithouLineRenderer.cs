@@ -7,7 +7,7 @@ using EditText = Android.Widget.EditText;
 namespace rentaLix.Droid.CustomRender
 {
     /// <summary>
-    /// Renders EntryWithoutLine as a native EditText without its underline.
+    /// Renders EntryWithoutUnderLine as a native EditText without its underline.
     /// </summary>
     public class EntryWithouLineRenderer : EntryRenderer
     {
@@ -25,7 +25,7 @@ namespace rentaLix.Droid.CustomRender
             {
                 // A transparent background replaces the default drawable that draws the underline;
                 // this also removes any background padding that drawable supplied.
-                Control?.SetBackgroundColor(Android.Graphics.Color.Transparent);
+                Control.SetBackgroundColor(Android.Graphics.Color.Transparent);
             }
         }
     }

@@ -9,7 +9,7 @@ namespace rentaLix.GlobalPopUpAndLoading
         /// </summary>
         public CubeType()
         {
-            // Builds the XAML tree, including the named list countryCollection.
+            // Builds the XAML tree, including the named list cubeCollection.
             InitializeComponent();
         }
     }

@@ -11,18 +11,18 @@ namespace rentaLix.Helpers
     public static class CommanHelper
     {
 
-        public static void LanguageChangeHelper(Model.LanguageModel obj)
+        public static void LanguageChangeHelper(Model.LanguageModel language)
         {
             // A null CountryCode becomes the invariant culture; an unknown code throws
             // CultureNotSupportedException before anything is saved.
-            var ci = new CultureInfo(obj.CountryCode ?? "");
+            var ci = new CultureInfo(language.CountryCode ?? "");
             // Both cultures are set so generated resources and TranslateExtension lookups agree.
             AppResource.AppResources.Culture = ci;
             CrossMultilingual.Current.CurrentCultureInfo = ci;
             // Keys are the member names "CountryCode" and "Country", so renaming those members
             // changes the saved keys.
-            Preferences.Set($"{nameof(obj.CountryCode)}", obj.CountryCode);
-            Preferences.Set($"{nameof(obj.Country)}", obj.Country);
+            Preferences.Set($"{nameof(language.CountryCode)}", language.CountryCode);
+            Preferences.Set($"{nameof(language.Country)}", language.Country);
         }
 
         public static Task<byte[]> DownloadImage(Uri uri)
@@ -97,12 +97,12 @@ namespace rentaLix.Helpers
                                 ImageSource imgSource = null;
                                 using var stream = await photo.OpenReadAsync();
                                 var data = stream;
-                                var b = ReadFully(data);
+                                var bytes = ReadFully(data);
                                 // The preview builds a fresh stream from the same byte array each
                                 // time it is read, so it can be reloaded.
-                                imgSource = ImageSource.FromStream(() => new MemoryStream(b));
+                                imgSource = ImageSource.FromStream(() => new MemoryStream(bytes));
 
-                                return new Tuple<byte[], ImageSource>(b, imgSource);
+                                return new Tuple<byte[], ImageSource>(bytes, imgSource);
                             }
                             else
                                 return null;
@@ -119,11 +119,11 @@ namespace rentaLix.Helpers
                                     ImageSource imgSource = null;
                                     using var stream = await photo.OpenReadAsync();
                                     var data = stream;
-                                    var b = ReadFully(data);
+                                    var bytes = ReadFully(data);
 
-                                    imgSource = ImageSource.FromStream(() => new MemoryStream(b));
+                                    imgSource = ImageSource.FromStream(() => new MemoryStream(bytes));
 
-                                    return new Tuple<byte[], ImageSource>(b, imgSource);
+                                    return new Tuple<byte[], ImageSource>(bytes, imgSource);
                                 }
                                 else
                                     return null;

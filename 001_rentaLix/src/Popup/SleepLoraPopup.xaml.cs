@@ -15,12 +15,12 @@ namespace rentaLix.Popup
         {
             try
             {
-                Int32 someInt;
-                if (Int32.TryParse(SwitchOffNumber.Text, out someInt))
+                Int32 hours;
+                if (Int32.TryParse(SwitchOffNumber.Text, out hours))
                 {
                     // Whole hours from 1 to 24 are accepted; 0 or 25 shows the range alert and the
                     // caller is not invoked.
-                    if (Convert.ToDouble(someInt) > 24 || Convert.ToDouble(someInt) < 1)
+                    if (Convert.ToDouble(hours) > 24 || Convert.ToDouble(hours) < 1)
                     {
                         await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new AlertPop_Up(AppResources.Alert, AppResources.hoursbetween, null), true);
                         return;
@@ -33,7 +33,7 @@ namespace rentaLix.Popup
                     return;
                 }
 
-                // The raw entry text, not someInt, is passed on, so a value like " 05" or "+5"
+                // The raw entry text, not hours, is passed on, so a value like " 05" or "+5"
                 // that TryParse accepts reaches the caller unchanged. This popup is not closed
                 // here.
                 _action.Invoke(SwitchOffNumber.Text);

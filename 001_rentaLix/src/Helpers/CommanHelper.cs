@@ -96,8 +96,7 @@ namespace rentaLix.Helpers
                             {
                                 ImageSource imgSource = null;
                                 using var stream = await photo.OpenReadAsync();
-                                var data = stream;
-                                var bytes = ReadFully(data);
+                                var bytes = ReadFully(stream);
                                 // The preview builds a fresh stream from the same byte array each
                                 // time it is read, so it can be reloaded.
                                 imgSource = ImageSource.FromStream(() => new MemoryStream(bytes));
@@ -118,8 +117,7 @@ namespace rentaLix.Helpers
                                 {
                                     ImageSource imgSource = null;
                                     using var stream = await photo.OpenReadAsync();
-                                    var data = stream;
-                                    var bytes = ReadFully(data);
+                                    var bytes = ReadFully(stream);
 
                                     imgSource = ImageSource.FromStream(() => new MemoryStream(bytes));
 

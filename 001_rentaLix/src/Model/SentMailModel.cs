@@ -77,8 +77,7 @@ namespace rentaLix.Model
                         }
                         else
                         {
-                            Color color = Color.LightGray;
-                            return color.ToHex();
+                            return Color.LightGray.ToHex();
                         }
                     }
                 }

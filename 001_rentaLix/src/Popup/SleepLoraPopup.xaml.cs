@@ -20,7 +20,7 @@ namespace rentaLix.Popup
                 {
                     // Whole hours from 1 to 24 are accepted; 0 or 25 shows the range alert and the
                     // caller is not invoked.
-                    if (Convert.ToDouble(hours) > 24 || Convert.ToDouble(hours) < 1)
+                    if (hours > 24 || hours < 1)
                     {
                         await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new AlertPop_Up(AppResources.Alert, AppResources.hoursbetween, null), true);
                         return;

@@ -234,9 +234,9 @@ namespace rentaLix.Model
                 }
                 if (EscalateTo != null)
                 {
-                    // Any EscalateMethodInt other than 1, null included, gives orange with the
-                    // same icon.
-                    if (EscalateMethodInt == 1)
+                    // Any EscalateMethodInt other than Auto (1), null included, gives orange with
+                    // the same icon.
+                    if (EscalateMethodInt == (byte)EscalateMethod.Auto)
                     {
                         EscalateImageColor = Color.Green.ToHex();
                         return "\uF05E";

@@ -32,7 +32,7 @@ namespace rentaLix.ServiceConfiguration
             // Uses the stored "TokenIDx" preference, which falls back to 0 when never saved, so
             // logging out before a token index is stored sends DeviceToken_idx=0.
             // LogOutActiveDeviceApi calls the same endpoint with an explicit index.
-            var url = "api/common/LogOutActiveDevice?DeviceToken_idx=" + Preferences.Get("TokenIDx", 0);
+            var url = LogOutApiUrl + Preferences.Get("TokenIDx", 0);
             // An empty string is passed as the second argument to every GET in this class.
             return await webService.GetAsync<bool>(url, ""); 
         }
@@ -494,7 +494,7 @@ namespace rentaLix.ServiceConfiguration
         {
             // Same endpoint as LogOutApi, but for any device token index rather than the current
             // one.
-            var url = "api/common/LogOutActiveDevice?DeviceToken_idx=" + devicetokenidx;
+            var url = LogOutActiveDeviceUrl + devicetokenidx;
             return await webService.GetAsync<bool>(url, "");
         }
 

@@ -253,7 +253,7 @@ namespace rentaLix.ViewModels
                     }
                     if (ListType == 0)
                     {
-                        var resultTask = await webServiceManager.GetMessageList(Preferences.Get("UserID", 0), 0, PageIndex);
+                        var resultTask = await webServiceManager.GetMessageList(Preferences.Get("UserID", 0), (int)Constants.MessageType.INBOX, PageIndex);
                         if (resultTask.ErrorCode == 0)
                         {
                             foreach (var x in resultTask.Data)
@@ -264,7 +264,7 @@ namespace rentaLix.ViewModels
                     }
                     if (ListType == 1)
                     {
-                        var resultTask = await webServiceManager.GetMessageList(Preferences.Get("UserID", 0), 1, PageIndex);
+                        var resultTask = await webServiceManager.GetMessageList(Preferences.Get("UserID", 0), (int)Constants.MessageType.SENT, PageIndex);
                         if (resultTask.ErrorCode == 0)
                         {
                             foreach (var x in resultTask.Data)

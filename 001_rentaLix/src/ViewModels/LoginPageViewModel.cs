@@ -311,8 +311,7 @@ namespace rentaLix.ViewModels
                 }
                 else
                 {
-                    var Resulttask = GetAlertDetail(id);
-                    var result = await Resulttask;
+                    var result = await GetAlertDetail(id);
                     NavigationParameters navparameters = new NavigationParameters()
                     {
                         { "Sender", result }

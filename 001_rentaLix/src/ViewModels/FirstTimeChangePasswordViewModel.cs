@@ -176,7 +176,7 @@ namespace rentaLix.ViewModels
             if (Constants.Internet)
             {
 
-                if (string.IsNullOrEmpty((Password)?.Trim()))
+                if (string.IsNullOrEmpty(Password?.Trim()))
                 {
                     IsPasswordErrorVisible = true;
                     return;

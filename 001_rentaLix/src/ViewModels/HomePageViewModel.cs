@@ -61,7 +61,7 @@ namespace rentaLix.ViewModels
                 var result = await webServiceManager.GetPopup(popUpFilter);
                 if (result.ErrorCode == 0)
                 {
-                    await PopupNavigation.Instance.PushAsync(new InformationPopUp(Constants.ImageUrl + "dornetor/Home/userpopup?Userid=" + Preferences.Get("UserID", 0) + "&AppName=" + (Constants.AppName) + "&DeviceToken=" + Preferences.Get("TokenIDx", 0)));
+                    await PopupNavigation.Instance.PushAsync(new InformationPopUp(Constants.ImageUrl + "dornetor/Home/userpopup?Userid=" + Preferences.Get("UserID", 0) + "&AppName=" + Constants.AppName + "&DeviceToken=" + Preferences.Get("TokenIDx", 0)));
                 }
             });
             if (Preferences.Get("RoleID", 0) == (int)Constants.UserRole.LORAOwner)

@@ -301,7 +301,7 @@ namespace rentaLix.ViewModels
         {
             var id = NotificationClass.Id;
             NotificationClass.Id = null;
-            if (string.IsNullOrEmpty((id)))
+            if (string.IsNullOrEmpty(id))
                 await _navigationService.NavigateAsync("/DashBoardPage/NavigationPage/HomePage");
             else
             {

@@ -238,15 +238,15 @@ namespace rentaLix.ViewModels
                                                         VersionString = DeviceInfo.VersionString,
                                                         Idiom = DeviceInfo.Idiom.ToString()
                                                     };
-                                                    var d = await webServiceManager.SavaAppToken(logOutModel);
-                                                    if (d.ErrorCode == 0)
+                                                    var tokenResult = await webServiceManager.SavaAppToken(logOutModel);
+                                                    if (tokenResult.ErrorCode == 0)
                                                     {
-                                                        Preferences.Set("TokenIDx", d.Data);
+                                                        Preferences.Set("TokenIDx", tokenResult.Data);
                                                         NavigationPage();
                                                     }
                                                     else
                                                     {
-                                                        await PopupNavigation.Instance.PushAsync(new AlertPop_Up(AppResources.Failed, d.ErrorMessage), true);
+                                                        await PopupNavigation.Instance.PushAsync(new AlertPop_Up(AppResources.Failed, tokenResult.ErrorMessage), true);
                                                     }
                                                 }
                                             }

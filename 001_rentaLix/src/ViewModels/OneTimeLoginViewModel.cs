@@ -45,7 +45,7 @@ namespace rentaLix.ViewModels
                 LoadingText = AppResources.logininprocessing;
                 if (Constants.Internet)
                 {
-                    var sender = new DeviceDetailsModel
+                    var deviceDetails = new DeviceDetailsModel
                     {
                         AppName = AppNames.dorneTor.ToString(),
                         DeviceToken = Xamarin.Essentials.Preferences.Get("NotificationToken", ""),
@@ -54,7 +54,7 @@ namespace rentaLix.ViewModels
                         SerialNo = Xamarin.Essentials.Preferences.Get("SerialNumber", "")
                     };
 
-                    var respons = await webServiceManager.CheckUserTokenAsync(sender);
+                    var respons = await webServiceManager.CheckUserTokenAsync(deviceDetails);
                     if (respons.ErrorCode != 0 || string.IsNullOrEmpty(respons.Data.DeviceToken))
                     {
                         await _navigationService.NavigateAsync(nameof(LoginPage));
@@ -124,7 +124,7 @@ namespace rentaLix.ViewModels
                         Xamarin.Essentials.Preferences.Set("Name",response.Data.FullName);
                         Xamarin.Essentials.Preferences.Set("Initial",response.Data.IsDefaultConfigSet);
 
-                        var model2 = new LogOutModel()
+                        var logOutModel = new LogOutModel()
                         {
                             IsCommonPassword = response.Data.IsCommonPassword,
                             DeviceToken = Xamarin.Essentials.Preferences.Get("NotificationToken", ""),
@@ -142,7 +142,7 @@ namespace rentaLix.ViewModels
 
                         };
 
-                        var credentialsResult = await webServiceManager.SavaAppToken(model2);
+                        var credentialsResult = await webServiceManager.SavaAppToken(logOutModel);
                         if (credentialsResult.ErrorCode == 0)
                         {
                             Xamarin.Essentials.Preferences.Set("TokenIDx",credentialsResult.Data);

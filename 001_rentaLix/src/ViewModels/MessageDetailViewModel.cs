@@ -77,16 +77,16 @@ namespace rentaLix.ViewModels
         {
             if (parameters.Count != 0)
             {
-                var temp = parameters["Sender"] as SentMailModel;
-                TitleX = temp.Title;
-                Body = temp.Body;
-                To = temp.IsInbox ? AppResources.From : AppResources.To;
-                SendOrReceive = temp.IsInbox ? temp.DisplaySendBy : temp.DisplaySendTo;
-                strSendDate = temp.strSendDate;
-                MailID = temp.MailID;
-                IsRead = !temp.IsRead;
-                IsInbox = temp.IsInbox;
-                FullName = temp.FullName;
+                var mail = parameters["Sender"] as SentMailModel;
+                TitleX = mail.Title;
+                Body = mail.Body;
+                To = mail.IsInbox ? AppResources.From : AppResources.To;
+                SendOrReceive = mail.IsInbox ? mail.DisplaySendBy : mail.DisplaySendTo;
+                strSendDate = mail.strSendDate;
+                MailID = mail.MailID;
+                IsRead = !mail.IsRead;
+                IsInbox = mail.IsInbox;
+                FullName = mail.FullName;
             }
         }
 

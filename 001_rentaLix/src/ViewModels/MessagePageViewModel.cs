@@ -199,11 +199,11 @@ namespace rentaLix.ViewModels
                             LoadingText = AppResources.DeletingMessages;
                             if (CurrentType == AppResources.Draft)
                             {
-                                var resultTask = await webServiceManager.DeleteDraftMessage(x.DraftMailID.Value, Preferences.Get("UserID", 0));
-                                if (resultTask.ErrorCode != 0)
+                                var draftResult = await webServiceManager.DeleteDraftMessage(x.DraftMailID.Value, Preferences.Get("UserID", 0));
+                                if (draftResult.ErrorCode != 0)
                                 {
                                     IsBusy = false;
-                                    await PopupNavigation.Instance.PushAsync(new AlertPop_Up(AppResources.Alert, resultTask.ErrorMessage), true);
+                                    await PopupNavigation.Instance.PushAsync(new AlertPop_Up(AppResources.Alert, draftResult.ErrorMessage), true);
                                 }
                                 else
                                 {
@@ -253,10 +253,10 @@ namespace rentaLix.ViewModels
                     }
                     if (ListType == 0)
                     {
-                        var resultTask = await webServiceManager.GetMessageList(Preferences.Get("UserID", 0), (int)Constants.MessageType.INBOX, PageIndex);
-                        if (resultTask.ErrorCode == 0)
+                        var result = await webServiceManager.GetMessageList(Preferences.Get("UserID", 0), (int)Constants.MessageType.INBOX, PageIndex);
+                        if (result.ErrorCode == 0)
                         {
-                            foreach (var x in resultTask.Data)
+                            foreach (var x in result.Data)
                             {
                                 MessageList.Add(x);
                             }
@@ -264,10 +264,10 @@ namespace rentaLix.ViewModels
                     }
                     if (ListType == 1)
                     {
-                        var resultTask = await webServiceManager.GetMessageList(Preferences.Get("UserID", 0), (int)Constants.MessageType.SENT, PageIndex);
-                        if (resultTask.ErrorCode == 0)
+                        var result = await webServiceManager.GetMessageList(Preferences.Get("UserID", 0), (int)Constants.MessageType.SENT, PageIndex);
+                        if (result.ErrorCode == 0)
                         {
-                            foreach (var x in resultTask.Data)
+                            foreach (var x in result.Data)
                             {
                                 MessageList.Add(x);
                             }
@@ -275,10 +275,10 @@ namespace rentaLix.ViewModels
                     }
                     if (ListType == 2)
                     {
-                        var resultTask = await webServiceManager.GetDraftList(Preferences.Get("UserID", 0));
-                        if (resultTask.ErrorCode == 0)
+                        var result = await webServiceManager.GetDraftList(Preferences.Get("UserID", 0));
+                        if (result.ErrorCode == 0)
                         {
-                            foreach (var x in resultTask.Data)
+                            foreach (var x in result.Data)
                             {
                                 MessageList.Add(new SentMailModel()
                                 {

@@ -175,14 +175,14 @@ namespace rentaLix.ViewModels
 
                             await PopupNavigation.Instance.PushAsync(new MessageListPopup(listModel, x =>
                             {
-                                var abc = x as ItemModel;
-                                Subject = abc.Text;
-                                Value =byte.Parse(abc.Value);
+                                var subjectItem = x as ItemModel;
+                                Subject = subjectItem.Text;
+                                Value =byte.Parse(subjectItem.Value);
                                 IsSubject = false;
                             },"Subject"), true);
                             break;
                         case "cube":
-                            var CubeListModel = new List<ItemModel>();
+                            var cubeItems = new List<ItemModel>();
                             if (cubeListModels != null && cubeListModels.Count!=0)
                             {
                                 foreach (var item in cubeListModels)
@@ -192,9 +192,9 @@ namespace rentaLix.ViewModels
                                         Text = item.FriendlyName,
                                         Value = item.device_idx.ToString()
                                     };
-                                    CubeListModel.Add(data);
+                                    cubeItems.Add(data);
                                 }
-                                await PopupNavigation.Instance.PushAsync(new MessageListPopup(CubeListModel, x =>
+                                await PopupNavigation.Instance.PushAsync(new MessageListPopup(cubeItems, x =>
                                 {
                                     var model = x as ItemModel;
                                     SelectCube = model.Text;
@@ -219,19 +219,19 @@ namespace rentaLix.ViewModels
                         switch (x)
                         {
                             case "camera":
-                                var response3 = await CommanHelper.CameraService(false);
-                                if (response3 != null)
+                                var cameraPhoto = await CommanHelper.CameraService(false);
+                                if (cameraPhoto != null)
                                 {
-                                    picture = response3.Item1;
+                                    picture = cameraPhoto.Item1;
                                     BtnAddColor = Xamarin.Forms.Color.Green;
                                     BtnUseColor = Xamarin.Forms.Color.FromHex("#aba8dc");
                                 }
                                 return;
                             case "shot":
-                                var response4 = await CommanHelper.CameraService(true);
-                                if (response4 != null)
+                                var galleryPhoto = await CommanHelper.CameraService(true);
+                                if (galleryPhoto != null)
                                 {
-                                    picture = response4.Item1;
+                                    picture = galleryPhoto.Item1;
                                     BtnUseColor = Xamarin.Forms.Color.Green;
                                     BtnAddColor = Xamarin.Forms.Color.FromHex("#aba8dc");
                                 }

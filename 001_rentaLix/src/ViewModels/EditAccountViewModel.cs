@@ -22,7 +22,7 @@ namespace rentaLix.ViewModels
         public EditAccountViewModel(INavigationService navigationService)
           : base(navigationService)
         {
-            obj = new UserDetailsModel();
+            userDetails = new UserDetailsModel();
             webServiceManager = new WebServiceManager();
             _navigationService = navigationService;
             GetCountry();
@@ -286,7 +286,7 @@ namespace rentaLix.ViewModels
         }
 
         ObservableCollection<ItemModel> countryList;
-        UserDetailsModel obj;
+        UserDetailsModel userDetails;
 
         public ObservableCollection<ItemModel> CountryList
         {
@@ -305,17 +305,17 @@ namespace rentaLix.ViewModels
             if (parameters.Count != 0)
             {
                 IsBusy = true;
-                obj = parameters["EditModel"] as UserDetailsModel;
-                FName = obj.FName;
-                LName = obj.LName;
-                Address1 = obj.AddressLine1;
-                Address2 = obj.AddressLine2;
-                PostCode = obj.ZipCode;
-                Country = obj.Country;
-                Email = obj.Email;
-                MobileNo1 = obj.Mobile1;
-                MobileNo2 = obj.Mobile2;
-                if (obj.Sex == "Male" || obj.Sex == "male")
+                userDetails = parameters["EditModel"] as UserDetailsModel;
+                FName = userDetails.FName;
+                LName = userDetails.LName;
+                Address1 = userDetails.AddressLine1;
+                Address2 = userDetails.AddressLine2;
+                PostCode = userDetails.ZipCode;
+                Country = userDetails.Country;
+                Email = userDetails.Email;
+                MobileNo1 = userDetails.Mobile1;
+                MobileNo2 = userDetails.Mobile2;
+                if (userDetails.Sex == "Male" || userDetails.Sex == "male")
                 {
                     IsGenderM = true;
                 }
@@ -419,28 +419,28 @@ namespace rentaLix.ViewModels
                                             }
                                             if (IsGenderM)
                                             {
-                                                obj.Sex = "Male";
+                                                userDetails.Sex = "Male";
                                             }
                                             else
                                             {
-                                                obj.Sex = "Female";
+                                                userDetails.Sex = "Female";
                                             }
 
                                             IsBusy = true;
                                             try
                                             {
-                                                obj.FName = FName;
-                                                obj.LName = lname;
-                                                obj.Email = Email;
-                                                obj.CountryId = Convert.ToInt32(CountryList?.Where(x => x.Text == Country).FirstOrDefault().Value);
-                                                obj.ZipCode = PostCode;
-                                                obj.Mobile1 = MobileNo1;
-                                                obj.Mobile2 = MobileNo2;
-                                                obj.AddressLine1 = Address1;
-                                                obj.AddressLine2 = Address2;
-                                                obj.User_Idx = Preferences.Get("UserID", 0);
-                                                obj.CreatedBy = Preferences.Get("UserID", 0);
-                                                var respons = await webServiceManager.UpdateUserProfile(obj);
+                                                userDetails.FName = FName;
+                                                userDetails.LName = lname;
+                                                userDetails.Email = Email;
+                                                userDetails.CountryId = Convert.ToInt32(CountryList?.Where(x => x.Text == Country).FirstOrDefault().Value);
+                                                userDetails.ZipCode = PostCode;
+                                                userDetails.Mobile1 = MobileNo1;
+                                                userDetails.Mobile2 = MobileNo2;
+                                                userDetails.AddressLine1 = Address1;
+                                                userDetails.AddressLine2 = Address2;
+                                                userDetails.User_Idx = Preferences.Get("UserID", 0);
+                                                userDetails.CreatedBy = Preferences.Get("UserID", 0);
+                                                var respons = await webServiceManager.UpdateUserProfile(userDetails);
                                                 IsBusy = false;
                                                 if (respons.ErrorCode == 0)
                                                 {

@@ -15,12 +15,12 @@ namespace rentaLix.ViewModels
     {
         private readonly INavigationService _navigationService;
         readonly WebServiceManager webServiceManager;
-        UserDetailsModel obj;
+        UserDetailsModel userDetails;
 
         public MyAccountViewModel(INavigationService navigationService)
             : base(navigationService)
         {
-            obj = new UserDetailsModel();
+            userDetails = new UserDetailsModel();
             _navigationService = navigationService;
             webServiceManager = new WebServiceManager();
             CallApi();
@@ -122,7 +122,7 @@ namespace rentaLix.ViewModels
                             Xamarin.Essentials.Preferences.Get("UserID", 0));
                     if (response.ErrorCode == 0)
                     {
-                        obj = response.Data;
+                        userDetails = response.Data;
                         Name = response.Data.FName + " " + response.Data.LName;
                         Address1 = response.Data.AddressLine1;
                         Address2 = response.Data.AddressLine2;
@@ -158,7 +158,7 @@ namespace rentaLix.ViewModels
                 {
                     await CallApi();
                     await _navigationService.NavigateAsync("EditAccount",
-                        ("EditModel", obj));
+                        ("EditModel", userDetails));
                 }
                 );
             }

@@ -13,11 +13,11 @@ namespace rentaLix.ViewModels
    public class NavigatingScreenPageViewModel:ViewModelBase
     {
         private readonly INavigationService _navigationService;
-        private ObservableCollection<HelpModel> _HelpList;
+        private ObservableCollection<HelpModel> _NavigateList;
         public ObservableCollection<HelpModel> NavigateList
         {
-            get { return _HelpList; }
-            set { SetProperty(ref _HelpList, value); }
+            get { return _NavigateList; }
+            set { SetProperty(ref _NavigateList, value); }
         }
         public NavigatingScreenPageViewModel(INavigationService navigationService) : base(navigationService)
         {

@@ -48,19 +48,19 @@ namespace rentaLix.ViewModels
                         // The callback runs later, when the popup returns its input. The
                         // surrounding try covers only pushing the popup, not the work inside the
                         // callback.
-                        await PopupNavigation.Instance.PushAsync(new SleepLoraPopup(async (a) =>
+                        await PopupNavigation.Instance.PushAsync(new SleepLoraPopup(async (hours) =>
                         {
                             // The input popup is closed before the request so the busy indicator
                             // is not hidden behind it.
                             await PopupNavigation.Instance.PopAsync();
                             IsBusy = true;
                             LoadingText = AppResources.Pleasewait;
-                            var result = new DeviceSwitchOffReq
+                            var switchOffReq = new DeviceSwitchOffReq
                             {
                                 DeviceId = x.LoraTagID,
-                                DeviceHours = (a == "" ? 0 : Convert.ToInt32(a))
+                                DeviceHours = (hours == "" ? 0 : Convert.ToInt32(hours))
                             };
-                            WebServiceResult<bool> response = await webServiceManager.TagOffConfigration(result);
+                            WebServiceResult<bool> response = await webServiceManager.TagOffConfigration(switchOffReq);
                             IsBusy = false;
                             if (response.ErrorCode == 0)
                             {

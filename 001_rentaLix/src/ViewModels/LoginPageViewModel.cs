@@ -195,7 +195,7 @@ namespace rentaLix.ViewModels
                                         var result = await webServiceManager.UserLoginAsync(accountModelReq);
                                         if (result.ErrorCode == 0)
                                         {
-                                            if (!result.Data.IsSignUpCompleted && result.Data.Roleid == 31)
+                                            if (!result.Data.IsSignUpCompleted && result.Data.Roleid == (int)Constants.UserRole.LORAOwner)
                                             {
                                                 var navigationParameters = new NavigationParameters()
                                                 {
@@ -238,15 +238,15 @@ namespace rentaLix.ViewModels
                                                         VersionString = DeviceInfo.VersionString,
                                                         Idiom = DeviceInfo.Idiom.ToString()
                                                     };
-                                                    var d = await webServiceManager.SavaAppToken(logOutModel);
-                                                    if (d.ErrorCode == 0)
+                                                    var tokenResult = await webServiceManager.SavaAppToken(logOutModel);
+                                                    if (tokenResult.ErrorCode == 0)
                                                     {
-                                                        Preferences.Set("TokenIDx", d.Data);
+                                                        Preferences.Set("TokenIDx", tokenResult.Data);
                                                         NavigationPage();
                                                     }
                                                     else
                                                     {
-                                                        await PopupNavigation.Instance.PushAsync(new AlertPop_Up(AppResources.Failed, d.ErrorMessage), true);
+                                                        await PopupNavigation.Instance.PushAsync(new AlertPop_Up(AppResources.Failed, tokenResult.ErrorMessage), true);
                                                     }
                                                 }
                                             }
@@ -301,7 +301,7 @@ namespace rentaLix.ViewModels
         {
             var id = NotificationClass.Id;
             NotificationClass.Id = null;
-            if (string.IsNullOrEmpty((id)))
+            if (string.IsNullOrEmpty(id))
                 await _navigationService.NavigateAsync("/DashBoardPage/NavigationPage/HomePage");
             else
             {
@@ -311,8 +311,7 @@ namespace rentaLix.ViewModels
                 }
                 else
                 {
-                    var Resulttask = GetAlertDetail(id);
-                    var result = await Resulttask;
+                    var result = await GetAlertDetail(id);
                     NavigationParameters navparameters = new NavigationParameters()
                     {
                         { "Sender", result }

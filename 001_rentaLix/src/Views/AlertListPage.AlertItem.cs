@@ -38,11 +38,10 @@ namespace rentaLix.Views
                     Color = Color.Red,
                     FontFamily = (OnPlatform<string>)Application.Current.Resources["MaterialFontFamily"]
                 };
-                var rightItems = new SwipeItems();
-                rightItems.Add(item);
-                // Although the collection is named rightItems, it is assigned to LeftItems, so the
-                // delete action is revealed by swiping from the left edge toward the right.
-                swipeView.LeftItems = rightItems;
+                var leftItems = new SwipeItems();
+                leftItems.Add(item);
+                // The delete action is revealed by swiping from the left edge toward the right.
+                swipeView.LeftItems = leftItems;
 
                 Label content = new Label()
                 {

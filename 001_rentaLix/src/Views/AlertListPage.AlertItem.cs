@@ -23,7 +23,7 @@ namespace rentaLix.Views
                 // The translation extension is invoked directly with a null service provider
                 // because there is no XAML context here; only the Text key is used to look up the
                 // localized string.
-                item.Text = (string)((IMarkupExtension)new TranslateExtension { Text = "Delete" }).ProvideValue(null);
+                item.Text = (string)new TranslateExtension { Text = "Delete" }.ProvideValue(null);
                 item.BackgroundColor = Color.White;
                 // BindingContext.DeleteCommand is read from the list's own binding context rather
                 // than the row, because the row's context is the alert item, which has no command.

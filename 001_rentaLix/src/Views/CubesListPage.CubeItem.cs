@@ -193,7 +193,7 @@ namespace rentaLix.Views
         {
             // ProvideValue is called with a null service provider, so this relies on
             // TranslateExtension not needing one; the result is cast to string.
-            return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+            return (string)new TranslateExtension { Text = key }.ProvideValue(null);
         }
     }
 }

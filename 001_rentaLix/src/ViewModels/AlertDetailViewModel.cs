@@ -92,7 +92,7 @@ namespace rentaLix.ViewModels
                 // Alert types 8 and 18 carry sensor names separated by ';', so "A;B" gives two
                 // entries. A null name string makes SlaveDATA null and replaces the 20-slot array
                 // from the constructor.
-                if(  AlertDetailsModel.alert_type == 8 ||  AlertDetailsModel.alert_type==18)
+                if (AlertDetailsModel.alert_type == (int)SENSOR_TYPE.BLUETOOTH || AlertDetailsModel.alert_type == (int)SENSOR_TYPE.Lora)
                 {
                     SlaveDATA = AlertDetailsModel.SlaveFriendlyName?.Split(';');
                     Isble = true;

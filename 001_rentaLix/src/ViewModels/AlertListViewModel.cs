@@ -341,7 +341,7 @@ namespace rentaLix.ViewModels
         /// </summary>
         public override void OnNavigatedTo(INavigationParameters parameters)
         {
-            if (Preferences.Get("IsNotifiyAgent", default(bool)) && Preferences.Get("RoleID", default(int)) == 31)
+            if (Preferences.Get("IsNotifiyAgent", default(bool)) && Preferences.Get("RoleID", default(int)) == (int)Role.User)
             {
                 // AlertIdx may no longer be in AlertList (removed, or the list reloaded without
                 // it yet); then nothing is stamped, and the flag is cleared all the same.

@@ -116,7 +116,7 @@ namespace rentaLix.ViewModels
                     IsMessage = false
                 },
             };
-            if (Preferences.Get("RoleID", 0) == 31)
+            if (Preferences.Get("RoleID", 0) == (int)Role.User)
             {
                 PageList.RemoveAt(1);
             }

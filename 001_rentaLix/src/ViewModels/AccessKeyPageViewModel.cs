@@ -21,9 +21,9 @@ namespace rentaLix.ViewModels
         private readonly WebServiceManager webServiceManager;
         private string _Accesskey;
         private bool _IsAccesskey = true;
-        private double _IsAccesskeyOpecity = 1;
+        private double _AccesskeyOpecity = 1;
         private bool _IsProductCode = true;
-        private double _IsProductCodeOpecity = 1;
+        private double _ProductCodeOpecity = 1;
         private string _ProductCode;
         private string _SerialNumber;
         public AccessKeyPageViewModel(INavigationService navigationService) : base(navigationService)
@@ -81,11 +81,11 @@ namespace rentaLix.ViewModels
         {
             get
             {
-                return _IsAccesskeyOpecity;
+                return _AccesskeyOpecity;
             }
             set
             {
-                SetProperty(ref _IsAccesskeyOpecity, value);
+                SetProperty(ref _AccesskeyOpecity, value);
             }
         }
         /// <summary>
@@ -131,11 +131,11 @@ namespace rentaLix.ViewModels
         {
             get
             {
-                return _IsProductCodeOpecity;
+                return _ProductCodeOpecity;
             }
             set
             {
-                SetProperty(ref _IsProductCodeOpecity, value);
+                SetProperty(ref _ProductCodeOpecity, value);
             }
         }
         /// <summary>

@@ -307,9 +307,9 @@ namespace rentaLix.ViewModels
         {
             IsBusy = true;
             LoadingText = AppResources.Pleasewait;
-            var earthquakeFilename = CommanHelper.SaveTempPicture("AlertImage.jpg", await CommanHelper.DownloadImage(ImageUrl.Uri));
+            var imagePath = CommanHelper.SaveTempPicture("AlertImage.jpg", await CommanHelper.DownloadImage(ImageUrl.Uri));
             IsBusy = false;
-            return earthquakeFilename;
+            return imagePath;
         }
         /// <summary>
         /// Each read of a command property returns a new command instance. CanExecute is shared by
@@ -429,11 +429,11 @@ namespace rentaLix.ViewModels
                             {
                                 try
                                 {
-                                    var earthquakeFilename = await GetImagePath();
+                                    var imagePath = await GetImagePath();
                                     await Xamarin.Essentials.Share.RequestAsync(new ShareFileRequest
                                     {
                                         Title = AppResources.AlertImage,
-                                        File = new ShareFile(earthquakeFilename)
+                                        File = new ShareFile(imagePath)
                                     });
                                 }
                                 catch (Exception e)

@@ -190,12 +190,12 @@ namespace rentaLix.ViewModels
                                 // IsBusy is reset right after the call so the loading state is
                                 // cleared before either navigation or the error popup.
                                 IsBusy = true;
-                                WebServiceResult<bool> obj = await webServiceManager.GetUserDetailsByProductCodeAsync(SerialNumber, ProductCode);
+                                WebServiceResult<bool> result = await webServiceManager.GetUserDetailsByProductCodeAsync(SerialNumber, ProductCode);
                                 IsBusy = false;
                                 // An ErrorCode of 0 counts as success; the trimmed checks above
                                 // guard the fields, but the untrimmed values are what is sent and
                                 // passed on.
-                                if (obj.ErrorCode == 0)
+                                if (result.ErrorCode == 0)
                                 {
                                     var param = new NavigationParameters();
                                     // RegistrationPage receives both values under these keys.
@@ -206,7 +206,7 @@ namespace rentaLix.ViewModels
                                 }
                                 else
                                 {
-                                    await PopupNavigation.Instance.PushAsync(new AlertPop_Up(AppResources.Alert, obj.ErrorMessage));
+                                    await PopupNavigation.Instance.PushAsync(new AlertPop_Up(AppResources.Alert, result.ErrorMessage));
                                 }
                             }
                             else

@@ -545,10 +545,10 @@ namespace rentaLix.ViewModels
             // The countdown takes the device date as the start of the wake window. The elapsed
             // time is subtracted in whole minutes; the seconds are dropped. For example, WakeTime 3
             // gives 180 seconds, and an elapsed time of 2 min 40 s removes 120, leaving 60.
-            DateTime NODate = Convert.ToDateTime(AlertDetailsModel?.DeviceDate);
+            DateTime deviceDate = Convert.ToDateTime(AlertDetailsModel?.DeviceDate);
 
             int? CountDownTime = AlertDetailsModel?.WakeTime * 60;
-            TimeSpan span = (DateTime.Now - NODate);
+            TimeSpan span = (DateTime.Now - deviceDate);
 
             // A null WakeTime converts to 0, so the counter is 0 minus the elapsed minutes in
             // seconds. It only passes the range check within the first minute.

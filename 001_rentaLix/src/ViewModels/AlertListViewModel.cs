@@ -183,7 +183,7 @@ namespace rentaLix.ViewModels
             {
                 IsBusy = true;
                 LoadingText = AppResources.Loadingalert;
-                var res1 = await webServiceManager.GetAlertList(new MyAlertInput
+                var res = await webServiceManager.GetAlertList(new MyAlertInput
                 {
                     PageIndex = PageIndex,
                     RecordPerPage = 20,
@@ -192,16 +192,16 @@ namespace rentaLix.ViewModels
                 });
                 // Only the success path adds items; a non-zero ErrorCode shows the server message
                 // instead of changing the list.
-                if (res1.ErrorCode == 0)
+                if (res.ErrorCode == 0)
                 {
-                    foreach (var item in res1?.Data)
+                    foreach (var item in res?.Data)
                     {
                         AlertList.Add(item);
                     }
                 }
                 else
                 {
-                    await PopupNavigation.Instance.PushAsync(new AlertPop_Up(AppResources.Alert, res1.ErrorMessage));
+                    await PopupNavigation.Instance.PushAsync(new AlertPop_Up(AppResources.Alert, res.ErrorMessage));
                 }
 
             }

@@ -56,13 +56,13 @@ namespace rentaLix.ViewModels
             get
             {
                 #region returned 
-                var num1 = new Regex(@"^(?=.*[a-z])(?=.*[A-Z])(?=.*[0-9])(?=.*[!@#$%^&*])(?=.{8,})"); //strong
-                var num2 = new Regex(@"^(((?=.*[a-z])(?=.*[A-Z]))|((?=.*[a-z])(?=.*[0-9]))|((?=.*[A-Z])(?=.*[0-9])))(?=.{5,})"); //medium
+                var strongRegex = new Regex(@"^(?=.*[a-z])(?=.*[A-Z])(?=.*[0-9])(?=.*[!@#$%^&*])(?=.{8,})"); //strong
+                var mediumRegex = new Regex(@"^(((?=.*[a-z])(?=.*[A-Z]))|((?=.*[a-z])(?=.*[0-9]))|((?=.*[A-Z])(?=.*[0-9])))(?=.{5,})"); //medium
                 #endregion
 
                 if (!string.IsNullOrEmpty(password?.Trim()))
                 {
-                    if (num1.IsMatch(password))
+                    if (strongRegex.IsMatch(password))
                     {
                         ValidationText = AppResources.Strong;
                         IsValidationPassVisible = true;
@@ -70,7 +70,7 @@ namespace rentaLix.ViewModels
                         ProgressCount = 1;        
                         RowHeight = 20;
                     }
-                    else if (num2.IsMatch(password))
+                    else if (mediumRegex.IsMatch(password))
                     {
                         ValidationText = AppResources.Medium;
                         IsValidationPassVisible = true;

@@ -175,14 +175,14 @@ namespace rentaLix.ViewModels
                             // already has a name is linked straight away.
                             if (string.IsNullOrEmpty(res.Data?.FriendlyName))
                             {
-                                await PopupNavigation.Instance.PushAsync(new AddTagNamePopUp(async (string a) =>
+                                await PopupNavigation.Instance.PushAsync(new AddTagNamePopUp(async (string tagName) =>
                                 {
                                     await PopupNavigation.Instance.PopAllAsync();
                                     IsBusy = true;
 
                                     var responseData = await webServiceManager.LinkTagApi(new DeviceAccessories
                                     {
-                                        FriendlyName = a,
+                                        FriendlyName = tagName,
                                         UserID = Preferences.Get("UserID", 0),
                                         TagID = res.Data.TagID
                                     });

@@ -27,8 +27,8 @@ namespace rentaLix.ViewModels
 
         #region properties
         private string _EmailMessage = AppResources.PleaseEnterEmail;
-        private string _CounrtyMessage = string.Concat("Please select country");
-        private string _PostalCodeMessage = string.Concat("Please enter postal code.");
+        private string _CounrtyMessage = "Please select country";
+        private string _PostalCodeMessage = "Please enter postal code.";
         private bool isLabelCountry = true;
         public CompleteRegistrationViewModel(INavigationService navigationService)
             : base(navigationService)
@@ -97,7 +97,7 @@ namespace rentaLix.ViewModels
 
         private string _FullName;
         private bool _IsFullName;
-        private string _FullNameMessage = string.Concat("Please enter first name.");
+        private string _FullNameMessage = "Please enter first name.";
         public string FullName
         {
             get
@@ -200,7 +200,7 @@ namespace rentaLix.ViewModels
             set => SetProperty(ref _DOB, value);
         }
         private bool _IsDOB;
-        private string _DOBMessage = string.Concat("Date is incorrect.");
+        private string _DOBMessage = "Date is incorrect.";
 
         public bool IsDOB
         {

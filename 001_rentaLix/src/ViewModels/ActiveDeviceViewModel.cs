@@ -70,7 +70,7 @@ namespace rentaLix.ViewModels
                             item.PhoneModel = AppResources.Unknown;
                         }
                     }
-                    DeviceList = Response.Data; ;
+                    DeviceList = Response.Data;
                 }
                 else
                 {

@@ -144,7 +144,7 @@ namespace rentaLix.ViewModels
             {
                 LoadingText = AppResources.Hangon;
                 IsBusy = true;
-                var responsed = await webServiceManager.LogOutApi();
+                await webServiceManager.LogOutApi();
                 IsBusy = false;
                 Preferences.Set("access_token", "");
                 await _navigationService.NavigateAsync("/NavigationPage/" + SelectedMenuItem.PageName);

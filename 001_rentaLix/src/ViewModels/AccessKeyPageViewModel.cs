@@ -21,9 +21,9 @@ namespace rentaLix.ViewModels
         private readonly WebServiceManager webServiceManager;
         private string _Accesskey;
         private bool _IsAccesskey = true;
-        private double _IsAccesskeyOpecity = 1;
+        private double _AccesskeyOpecity = 1;
         private bool _IsProductCode = true;
-        private double _IsProductCodeOpecity = 1;
+        private double _ProductCodeOpecity = 1;
         private string _ProductCode;
         private string _SerialNumber;
         public AccessKeyPageViewModel(INavigationService navigationService) : base(navigationService)
@@ -81,11 +81,11 @@ namespace rentaLix.ViewModels
         {
             get
             {
-                return _IsAccesskeyOpecity;
+                return _AccesskeyOpecity;
             }
             set
             {
-                SetProperty(ref _IsAccesskeyOpecity, value);
+                SetProperty(ref _AccesskeyOpecity, value);
             }
         }
         /// <summary>
@@ -131,11 +131,11 @@ namespace rentaLix.ViewModels
         {
             get
             {
-                return _IsProductCodeOpecity;
+                return _ProductCodeOpecity;
             }
             set
             {
-                SetProperty(ref _IsProductCodeOpecity, value);
+                SetProperty(ref _ProductCodeOpecity, value);
             }
         }
         /// <summary>
@@ -190,12 +190,12 @@ namespace rentaLix.ViewModels
                                 // IsBusy is reset right after the call so the loading state is
                                 // cleared before either navigation or the error popup.
                                 IsBusy = true;
-                                WebServiceResult<bool> obj = await webServiceManager.GetUserDetailsByProductCodeAsync(SerialNumber, ProductCode);
+                                WebServiceResult<bool> result = await webServiceManager.GetUserDetailsByProductCodeAsync(SerialNumber, ProductCode);
                                 IsBusy = false;
                                 // An ErrorCode of 0 counts as success; the trimmed checks above
                                 // guard the fields, but the untrimmed values are what is sent and
                                 // passed on.
-                                if (obj.ErrorCode == 0)
+                                if (result.ErrorCode == 0)
                                 {
                                     var param = new NavigationParameters();
                                     // RegistrationPage receives both values under these keys.
@@ -206,7 +206,7 @@ namespace rentaLix.ViewModels
                                 }
                                 else
                                 {
-                                    await PopupNavigation.Instance.PushAsync(new AlertPop_Up(AppResources.Alert, obj.ErrorMessage));
+                                    await PopupNavigation.Instance.PushAsync(new AlertPop_Up(AppResources.Alert, result.ErrorMessage));
                                 }
                             }
                             else

@@ -92,7 +92,7 @@ namespace rentaLix.ViewModels
                 // Alert types 8 and 18 carry sensor names separated by ';', so "A;B" gives two
                 // entries. A null name string makes SlaveDATA null and replaces the 20-slot array
                 // from the constructor.
-                if(  AlertDetailsModel.alert_type == 8 ||  AlertDetailsModel.alert_type==18)
+                if (AlertDetailsModel.alert_type == (int)SENSOR_TYPE.BLUETOOTH || AlertDetailsModel.alert_type == (int)SENSOR_TYPE.Lora)
                 {
                     SlaveDATA = AlertDetailsModel.SlaveFriendlyName?.Split(';');
                     Isble = true;
@@ -307,9 +307,9 @@ namespace rentaLix.ViewModels
         {
             IsBusy = true;
             LoadingText = AppResources.Pleasewait;
-            var earthquakeFilename = CommanHelper.SaveTempPicture("AlertImage.jpg", await CommanHelper.DownloadImage(ImageUrl.Uri));
+            var imagePath = CommanHelper.SaveTempPicture("AlertImage.jpg", await CommanHelper.DownloadImage(ImageUrl.Uri));
             IsBusy = false;
-            return earthquakeFilename;
+            return imagePath;
         }
         /// <summary>
         /// Each read of a command property returns a new command instance. CanExecute is shared by
@@ -429,11 +429,11 @@ namespace rentaLix.ViewModels
                             {
                                 try
                                 {
-                                    var earthquakeFilename = await GetImagePath();
+                                    var imagePath = await GetImagePath();
                                     await Xamarin.Essentials.Share.RequestAsync(new ShareFileRequest
                                     {
                                         Title = AppResources.AlertImage,
-                                        File = new ShareFile(earthquakeFilename)
+                                        File = new ShareFile(imagePath)
                                     });
                                 }
                                 catch (Exception e)
@@ -545,10 +545,10 @@ namespace rentaLix.ViewModels
             // The countdown takes the device date as the start of the wake window. The elapsed
             // time is subtracted in whole minutes; the seconds are dropped. For example, WakeTime 3
             // gives 180 seconds, and an elapsed time of 2 min 40 s removes 120, leaving 60.
-            DateTime NODate = Convert.ToDateTime(AlertDetailsModel?.DeviceDate);
+            DateTime deviceDate = Convert.ToDateTime(AlertDetailsModel?.DeviceDate);
 
             int? CountDownTime = AlertDetailsModel?.WakeTime * 60;
-            TimeSpan span = (DateTime.Now - NODate);
+            TimeSpan span = (DateTime.Now - deviceDate);
 
             // A null WakeTime converts to 0, so the counter is 0 minus the elapsed minutes in
             // seconds. It only passes the range check within the first minute.

@@ -183,7 +183,7 @@ namespace rentaLix.ViewModels
             {
                 IsBusy = true;
                 LoadingText = AppResources.Loadingalert;
-                var res1 = await webServiceManager.GetAlertList(new MyAlertInput
+                var res = await webServiceManager.GetAlertList(new MyAlertInput
                 {
                     PageIndex = PageIndex,
                     RecordPerPage = 20,
@@ -192,16 +192,16 @@ namespace rentaLix.ViewModels
                 });
                 // Only the success path adds items; a non-zero ErrorCode shows the server message
                 // instead of changing the list.
-                if (res1.ErrorCode == 0)
+                if (res.ErrorCode == 0)
                 {
-                    foreach (var item in res1?.Data)
+                    foreach (var item in res?.Data)
                     {
                         AlertList.Add(item);
                     }
                 }
                 else
                 {
-                    await PopupNavigation.Instance.PushAsync(new AlertPop_Up(AppResources.Alert, res1.ErrorMessage));
+                    await PopupNavigation.Instance.PushAsync(new AlertPop_Up(AppResources.Alert, res.ErrorMessage));
                 }
 
             }
@@ -341,7 +341,7 @@ namespace rentaLix.ViewModels
         /// </summary>
         public override void OnNavigatedTo(INavigationParameters parameters)
         {
-            if (Preferences.Get("IsNotifiyAgent", default(bool)) && Preferences.Get("RoleID", default(int)) == 31)
+            if (Preferences.Get("IsNotifiyAgent", default(bool)) && Preferences.Get("RoleID", default(int)) == (int)Role.User)
             {
                 // AlertIdx may no longer be in AlertList (removed, or the list reloaded without
                 // it yet); then nothing is stamped, and the flag is cleared all the same.

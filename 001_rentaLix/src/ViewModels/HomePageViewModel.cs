@@ -64,7 +64,7 @@ namespace rentaLix.ViewModels
                     await PopupNavigation.Instance.PushAsync(new InformationPopUp(Constants.ImageUrl + "dornetor/Home/userpopup?Userid=" + Preferences.Get("UserID", 0) + "&AppName=" + Constants.AppName + "&DeviceToken=" + Preferences.Get("TokenIDx", 0)));
                 }
             });
-            if (Preferences.Get("RoleID", 0) == (int)Constants.UserRole.LORAOwner)
+            if (Preferences.Get("RoleID", 0) == (int)Role.User)
             {
                 PageList.RemoveAt(0);
 

@@ -195,7 +195,7 @@ namespace rentaLix.ViewModels
                                         var result = await webServiceManager.UserLoginAsync(accountModelReq);
                                         if (result.ErrorCode == 0)
                                         {
-                                            if (!result.Data.IsSignUpCompleted && result.Data.Roleid == (int)Constants.UserRole.LORAOwner)
+                                            if (!result.Data.IsSignUpCompleted && result.Data.Roleid == (int)Role.User)
                                             {
                                                 var navigationParameters = new NavigationParameters()
                                                 {

@@ -288,7 +288,7 @@ namespace rentaLix.ViewModels
 
         public override async void Initialize(INavigationParameters parameters)
         {
-            if ((int)Constants.UserRole.Owner == Xamarin.Essentials.Preferences.Get("RoleID", 0))
+            if ((int)Role.Owner == Xamarin.Essentials.Preferences.Get("RoleID", 0))
             {
                 await GetCubeList();
                 IsCube = true;

@@ -233,11 +233,12 @@ namespace StandInPhone
         static bool Same(string a, string b) => string.Equals(a?.Trim(), b, StringComparison.OrdinalIgnoreCase);
 
         // Idle: nothing ran for a moment, no web call of the app under way, no Bluetooth scan, no timer
-        // due soon (a Device.StartTimer soon after the command, a Task.Delay soon after it was set), no async void method of the
-        // app and no Loading overlay still waiting on a timer (an HTTP call's timeout runs while it is
-        // under way) or on work of the thread pool (an answer read after the call), and no splash in
-        // front, and no work queued for the thread pool that has not started. The overlay stands for a
-        // load that is neither awaited nor async void, such as the one a view model starts from its constructor.
+        // due soon (a Device.StartTimer soon after the command, a Task.Delay soon after it was set),
+        // no async void method of the app and no Loading overlay still waiting on a timer (an HTTP
+        // call's timeout runs while it is under way) or on work of the thread pool (an answer read
+        // after the call), no splash in front, and no work queued for the thread pool that has not
+        // started. The overlay stands for a load that is neither awaited nor async void, such as the
+        // one a view model starts from its constructor.
         void WaitIdle()
         {
             var clock = Stopwatch.StartNew();
